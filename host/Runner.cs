@@ -32,8 +32,8 @@ namespace Host
         }
 
         /// <summary>
-        /// Builds the first scene and runs frames until it hands over to the next scene (at most
-        /// ten seconds).
+        /// Builds the first scene and runs frames until it has handed over to the next scene and
+        /// that scene has started (at most ten seconds).
         /// </summary>
         public static void Start(string root, string data)
         {
@@ -44,6 +44,7 @@ namespace Host
             {
                 Frames(1);
             }
+            Frames(1);
         }
 
         public static void Frames(int count)

@@ -308,10 +308,15 @@ namespace UnityEngine
         {
             playing = true;
             startTime = Time.Now;
+            Player.Log("audio: " + name + " plays " + (clip != null ? clip.name : "nothing") + (loop ? " (loop)" : string.Empty));
         }
 
         public void Stop()
         {
+            if (isPlaying)
+            {
+                Player.Log("audio: " + name + " stops");
+            }
             playing = false;
         }
     }

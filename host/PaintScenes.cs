@@ -7,11 +7,15 @@ namespace Host
 {
     public static partial class Scenes
     {
+        // Twenty pens: a row loops only when it is at least as long as the screen is wide (0.65 a
+        // pen, 12.8 wide).
         private static readonly Color[] penColors =
         {
             new Color(0.9f, 0.1f, 0.1f), new Color(1f, 0.5f, 0f), new Color(1f, 0.85f, 0f), new Color(0.3f, 0.75f, 0.2f),
             new Color(0f, 0.6f, 0.6f), new Color(0.1f, 0.4f, 0.9f), new Color(0.5f, 0.2f, 0.8f), new Color(0.95f, 0.5f, 0.7f),
-            new Color(0.5f, 0.3f, 0.1f), new Color(0.1f, 0.1f, 0.1f)
+            new Color(0.5f, 0.3f, 0.1f), new Color(0.1f, 0.1f, 0.1f), new Color(1f, 0.6f, 0.6f), new Color(1f, 0.75f, 0.5f),
+            new Color(1f, 1f, 0.6f), new Color(0.6f, 0.9f, 0.5f), new Color(0.5f, 0.85f, 0.85f), new Color(0.55f, 0.7f, 1f),
+            new Color(0.75f, 0.6f, 0.9f), new Color(0.7f, 0.1f, 0.4f), new Color(0.6f, 0.6f, 0.6f), new Color(1f, 1f, 1f)
         };
 
         private static void PaintGameFree()

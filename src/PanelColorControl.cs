@@ -2377,13 +2377,15 @@ public class PanelColorControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Share flow. shareType is set before onShare, but onOnlySaveScreen then overwrites it with 4
-    /// and starts a second set of relative slides, so the panels move twice.
+    /// Share flow. shareType is set first; the sounds are onShare's, and the slides and flash are
+    /// started here, so the panels move once and the type reaches CaptureScreenshot.
     /// </summary>
     private void onWeChat()
     {
         shareType = 2;
-        onShare();
+        AudioManagerScript.getInstance().muteHaha();
+        AudioManagerScript.getInstance().playEffect(12);
+        AudioManagerScript.getInstance().playPhoto();
         isPause = true;
         LockScreen.getInstance().lockAll();
         // The slides are relative, and CaptureScreenshot reverses them with equal and opposite
@@ -2401,7 +2403,9 @@ public class PanelColorControl : MonoBehaviour
     private void onQQ()
     {
         shareType = 1;
-        onShare();
+        AudioManagerScript.getInstance().muteHaha();
+        AudioManagerScript.getInstance().playEffect(12);
+        AudioManagerScript.getInstance().playPhoto();
         isPause = true;
         LockScreen.getInstance().lockAll();
         panel_downAll.transform.DOLocalMoveY(-1.3f, 0.5f, false).SetRelative(true);
@@ -2417,7 +2421,9 @@ public class PanelColorControl : MonoBehaviour
     private void onFriend()
     {
         shareType = 3;
-        onShare();
+        AudioManagerScript.getInstance().muteHaha();
+        AudioManagerScript.getInstance().playEffect(12);
+        AudioManagerScript.getInstance().playPhoto();
         isPause = true;
         LockScreen.getInstance().lockAll();
         panel_downAll.transform.DOLocalMoveY(-1.3f, 0.5f, false).SetRelative(true);
@@ -2433,7 +2439,9 @@ public class PanelColorControl : MonoBehaviour
     private void onFaceBook()
     {
         shareType = 4;
-        onShare();
+        AudioManagerScript.getInstance().muteHaha();
+        AudioManagerScript.getInstance().playEffect(12);
+        AudioManagerScript.getInstance().playPhoto();
         isPause = true;
         LockScreen.getInstance().lockAll();
         panel_downAll.transform.DOLocalMoveY(-1.3f, 0.5f, false).SetRelative(true);

@@ -2804,12 +2804,12 @@ public class PanelColorControl : MonoBehaviour
     /// </summary>
     private IEnumerator SaveSmall(Rect rect)
     {
+        string pathSmall = Application.persistentDataPath + "/" + Exchange.colorGamePicPath + "saveSmall.png";
+        Directory.CreateDirectory(Application.persistentDataPath + "/" + Exchange.colorGamePicPath);
         yield return new WaitForEndOfFrame();
         Texture2D screenShot = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGB24, false);
         screenShot.ReadPixels(rect, 0, 0);
         screenShot.Apply();
-        string pathSmall = Application.persistentDataPath + "/" + Exchange.colorGamePicPath + "saveSmall.png";
-        Directory.CreateDirectory(Application.persistentDataPath + "/" + Exchange.colorGamePicPath);
         byte[] bytSmall = screenShot.EncodeToPNG();
         File.WriteAllBytes(pathSmall, bytSmall);
         bytSmall = null;

@@ -169,6 +169,7 @@ public class PanelHomeNew : MonoBehaviour
         else
         {
             AudioManagerScript.getInstance().playBG(false);
+            buttonBG.GetComponent<tk2dSprite>().SetSprite("ck_button_music_mute");
         }
         if (Exchange.effectSound == 1)
         {
@@ -177,6 +178,7 @@ public class PanelHomeNew : MonoBehaviour
         else
         {
             AudioManagerScript.getInstance().stopEffect(10);
+            buttonEffect.GetComponent<tk2dSprite>().SetSprite("ck_button_effect_mute");
         }
         // Corner buttons start hidden and are shown only when onHomeButton reports "1" for them.
         buttonIcon.SetActive(false);

@@ -172,6 +172,7 @@ public class PanelSelectColor : MonoBehaviour
             // The sprite name is the button name with "paper" removed, so button names must match
             // sprite names in the collection.
             button[i - 1].GetComponent<tk2dSprite>().SetSprite(button[i - 1].name.Replace("paper",string.Empty));
+            loadOrder.Add(i);
         }
         //进行设置上次保存的值（当然是包括第一次保存的值）
         this.transform.GetComponent<tk2dUIScrollableArea>().contentContainer.transform.localPosition = new Vector3(0, Exchange.selectColorContentY1, 0);

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using DG.Tweening;
 
@@ -16,8 +17,14 @@ public class PanelSelectColorBG : MonoBehaviour
 
     private bool isShow = false;
 
-    void Start()
+    IEnumerator Start()
     {
+        if (!Exchange.selectColorTorSfromWhere.Equals("home"))
+        {
+            // The picture panels queue their thumbnails in their own Start; showDone, which starts
+            // the loading, waits until they have all started.
+            yield return null;
+        }
         if (Exchange.selectColorTorSfromWhere.Equals("colorGameTrad"))
         {
             panel_selectColor.SendMessage("showDone");

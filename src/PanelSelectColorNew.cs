@@ -171,6 +171,7 @@ public class PanelSelectColorNew : MonoBehaviour
 		{
 			// The sprite name is the button name without "paper", so "paper26" uses sprite "26".
 			this.button[j - 1].GetComponent<tk2dSprite>().SetSprite(((UnityEngine.Object)this.button[j - 1].gameObject).name.Replace("paper", string.Empty));
+			this.loadOrder.Add(j + 24);
 		}
 		((UnityEngine.Component)base.transform).GetComponent<tk2dUIScrollableArea>().contentContainer.transform.localPosition = new Vector3(0f, Exchange.selectColorContentY2, 0f);
 	}

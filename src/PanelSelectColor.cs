@@ -52,6 +52,14 @@ public class PanelSelectColor : MonoBehaviour
                 ADControl.getInstance().IsCanShowRest = true;
                 Destroy(panelExit);
             }
+            else if (paras.StartsWith("image"))
+            {
+                ADControl.getInstance().PanelRestShowCallBack -= onPanelRestShow;//去除侦听
+                Exchange.colorGameNum = paras.Replace("image", string.Empty);
+                Exchange.colorGamePicPath = "colorGame/" + Exchange.colorGameNum + "/";
+                Exchange.isFromColorGame = int.Parse(Exchange.colorGameNum);
+                Application.LoadLevel(Exchange.isChen ? "colorGameChen" : "colorGame");
+            }
         });
     }
     //包的引用

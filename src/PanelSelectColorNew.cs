@@ -53,8 +53,8 @@ public class PanelSelectColorNew : MonoBehaviour
 		ADControl.getInstance().IsCanShowRest = false;
 		ADControl.getInstance().IsShow = true;
 		GameObject panelExit = UnityEngine.Object.Instantiate(this.panelExitInstantiate);
-		// Only "quit" closes the prompt and brings back the banner and rest checks. Any other
-		// result leaves the panel up.
+		// "quit" closes the prompt and brings back the banner and rest checks; the cover
+		// ("image"+NN) opens that picture.
 		panelExit.GetComponent<PanelExit>().initDelegate("xiuxi", (string paras) =>
 		{
 			ADControl.getInstance().IsShow = false;
@@ -63,6 +63,14 @@ public class PanelSelectColorNew : MonoBehaviour
 				ADControl.getInstance().showBanner(ADALIGN.TOP);
 				ADControl.getInstance().IsCanShowRest = true;
 				UnityEngine.Object.Destroy(panelExit);
+			}
+			else if (paras.StartsWith("image"))
+			{
+				ADControl.getInstance().PanelRestShowCallBack -= new ADControl.panelRestShow(this.onPanelRestShow);
+				Exchange.colorGameNum = paras.Replace("image", string.Empty);
+				Exchange.colorGamePicPath = "colorGame/" + Exchange.colorGameNum + "/";
+				Exchange.isFromColorGame = int.Parse(Exchange.colorGameNum);
+				UnityEngine.Application.LoadLevel(Exchange.isChen ? "colorGameChen" : "colorGame");
 			}
 		});
 	}

@@ -168,4 +168,25 @@ public class SelectTests : WorldTest
         log = World.Run("wait 1", "tap buttonPen");
         Assert.Contains("audio: one plays 104", log);
     }
+
+    [Fact]
+    public void RestReminderOnEitherSetClosesOnQuitAndItsCoverOpensThatPicture()
+    {
+        Open("buttonTrad");
+        World.Run("sdk rest", "wait 0.1", "tap buttonQuit", "wait 0.1");
+        Assert.Null(World.Find("PanelExit(Clone)"));
+        Assert.True(ADControl.getInstance().IsCanShowRest);
+
+        UnityEngine.Random.InitState(3);
+        World.Run("sdk rest", "wait 0.1", "tap cover", "wait 0.1");
+        Assert.Equal("colorGame", Application.loadedLevelName);
+        Assert.Equal("colorGame/15/", Exchange.colorGamePicPath);
+        Assert.Equal(15, Exchange.isFromColorGame);
+
+        Open("buttonSim");
+        UnityEngine.Random.InitState(3);
+        World.Run("sdk rest", "wait 0.1", "tap cover", "wait 0.1");
+        Assert.Equal("colorGame", Application.loadedLevelName);
+        Assert.Equal("15", Exchange.colorGameNum);
+    }
 }

@@ -53,8 +53,8 @@ public class PanelSelectColorNew : MonoBehaviour
 		ADControl.getInstance().IsCanShowRest = false;
 		ADControl.getInstance().IsShow = true;
 		GameObject panelExit = UnityEngine.Object.Instantiate(this.panelExitInstantiate);
-		// Only "quit" closes the prompt and brings back the banner and rest checks. Any other
-		// result leaves the panel up.
+		// "quit" closes the prompt and brings back the banner and rest checks; the cover
+		// ("image"+NN) opens that picture.
 		panelExit.GetComponent<PanelExit>().initDelegate("xiuxi", (string paras) =>
 		{
 			ADControl.getInstance().IsShow = false;
@@ -63,6 +63,14 @@ public class PanelSelectColorNew : MonoBehaviour
 				ADControl.getInstance().showBanner(ADALIGN.TOP);
 				ADControl.getInstance().IsCanShowRest = true;
 				UnityEngine.Object.Destroy(panelExit);
+			}
+			else if (paras.StartsWith("image"))
+			{
+				ADControl.getInstance().PanelRestShowCallBack -= new ADControl.panelRestShow(this.onPanelRestShow);
+				Exchange.colorGameNum = paras.Replace("image", string.Empty);
+				Exchange.colorGamePicPath = "colorGame/" + Exchange.colorGameNum + "/";
+				Exchange.isFromColorGame = int.Parse(Exchange.colorGameNum);
+				UnityEngine.Application.LoadLevel(Exchange.isChen ? "colorGameChen" : "colorGame");
 			}
 		});
 	}
@@ -171,6 +179,7 @@ public class PanelSelectColorNew : MonoBehaviour
 		{
 			// The sprite name is the button name without "paper", so "paper26" uses sprite "26".
 			this.button[j - 1].GetComponent<tk2dSprite>().SetSprite(((UnityEngine.Object)this.button[j - 1].gameObject).name.Replace("paper", string.Empty));
+			this.loadOrder.Add(j + 24);
 		}
 		((UnityEngine.Component)base.transform).GetComponent<tk2dUIScrollableArea>().contentContainer.transform.localPosition = new Vector3(0f, Exchange.selectColorContentY2, 0f);
 	}

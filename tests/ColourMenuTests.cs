@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -123,8 +122,6 @@ public class ColourMenuTests : WorldTest
     [Fact]
     public void RestReminderAfterLoadingResumesOnQuitAndItsCoverSwitchesPicture()
     {
-        // Scenes that tests leave with World.Load never unregister their rest handlers.
-        typeof(ADControl).GetField("PanelRestShowCallBack", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ADControl.getInstance(), null);
         Picture07(false);
         Assert.Contains("ad: rest reminder not shown", World.Run("sdk rest"));
         World.Run("wait 3", "sdk rest", "wait 0.2");

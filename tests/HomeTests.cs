@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -10,21 +9,11 @@ using Xunit;
 public static class Screens
 {
     /// <summary>
-    /// Drops the SDK subscriptions of panels that a test (not a user) left, and any popup flag, so
-    /// that an `sdk` command reaches the new screen only.
+    /// Home afresh, with the sounds on and no popup left open by an earlier test.
     /// </summary>
-    public static void ResetSdk()
-    {
-        foreach (string name in new string[] { "PanelRestShowCallBack", "MiniGameCallBack", "HomeButtonCallBack" })
-        {
-            typeof(ADControl).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ADControl.getInstance(), null);
-        }
-        ADControl.getInstance().IsShow = false;
-    }
-
     public static void Home()
     {
-        ResetSdk();
+        ADControl.getInstance().IsShow = false;
         Exchange.bgSound = 1;
         Exchange.effectSound = 1;
         World.Load("home");

@@ -10,7 +10,7 @@ public class SelectTests : WorldTest
     /// </summary>
     private static void Open(string set)
     {
-        Screens.ResetSdk();
+        ADControl.getInstance().IsShow = false;
         Exchange.selectColorTorSfromWhere = "home";
         World.Load("selectColor");
         if (set != null)

@@ -2,6 +2,7 @@
 // splash answers FAILED on the next frame, native ads answer FAILED, banner and popup state is kept,
 // and every call is logged. The rest reminder, mini-game and home-button callbacks are raised only by
 // the host's sdk command or a test.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -60,6 +61,25 @@ public class ADControl
     private static void Log(string call)
     {
         Player.Print("ad: " + call);
+    }
+
+    /// <summary>
+    /// The handlers of a callback, less those of screens that were destroyed.
+    /// </summary>
+    private static List<Delegate> Live(Delegate handlers)
+    {
+        List<Delegate> live = new List<Delegate>();
+        if (handlers != null)
+        {
+            foreach (Delegate d in handlers.GetInvocationList())
+            {
+                if (!(d.Target is UnityEngine.Object) || (UnityEngine.Object)d.Target != null)
+                {
+                    live.Add(d);
+                }
+            }
+        }
+        return live;
     }
 
     public void setGameReady(splashDelegate callback)
@@ -141,30 +161,34 @@ public class ADControl
     /// </summary>
     public void RaiseRest()
     {
-        if (!IsCanShowRest || IsShow || PanelRestShowCallBack == null)
+        List<Delegate> handlers = Live(PanelRestShowCallBack);
+        if (!IsCanShowRest || IsShow || handlers.Count == 0)
         {
             Log("rest reminder not shown");
             return;
         }
         Log("rest reminder");
-        PanelRestShowCallBack();
+        foreach (Delegate d in handlers)
+        {
+            ((panelRestShow)d)();
+        }
     }
 
     public void RaiseMiniGame(string result)
     {
         Log("mini game " + result);
-        if (MiniGameCallBack != null)
+        foreach (Delegate d in Live(MiniGameCallBack))
         {
-            MiniGameCallBack(result);
+            ((miniGame)d)(result);
         }
     }
 
     public void RaiseHomeButton(string name, object[] obs)
     {
         Log("home button " + name);
-        if (HomeButtonCallBack != null)
+        foreach (Delegate d in Live(HomeButtonCallBack))
         {
-            HomeButtonCallBack(name, obs);
+            ((homeButton)d)(name, obs);
         }
     }
 }

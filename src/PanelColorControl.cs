@@ -1882,6 +1882,7 @@ public class PanelColorControl : MonoBehaviour
         buttonHand.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
         paintType = 4;
         isEraser = false;
+        panel_downFen.SetActive(true);
         if (panel_downFen.activeSelf)
         {
             panel_downFen.SendMessage("onUp");

@@ -372,6 +372,7 @@ public class PanelColorControl : MonoBehaviour
                         isSlider = true;
                         isHand = false;
                         touchStart = Vector2.zero;
+                        saveUndo(3);
                         eraserTX.SendMessage("play");
                         AudioManagerScript.getInstance().playEraserBar(true);
                     }
@@ -410,6 +411,7 @@ public class PanelColorControl : MonoBehaviour
                                 else
                                 {
                                     AudioManagerScript.getInstance().playTouch(1);
+                                    saveUndo(3);
                                     StartCoroutine(setColorCoroutine(colorPng[yy * 1080 + xx]));
                                 }
                             }
@@ -626,6 +628,7 @@ public class PanelColorControl : MonoBehaviour
                 // points.
                 if (touchStart == Vector2.zero)
                 {
+                    saveUndo(3);
                     touchStart = touchEnd;
                     return;
                 }
@@ -1493,6 +1496,7 @@ public class PanelColorControl : MonoBehaviour
         {
             return;
         }
+        saveUndo(2);
         Color[] picColors = TextureScale.BilinearGetPixels(pic2D, picWidth, picHeight);
         Color[] bgColors = baseDrawPic.GetPixels(beginX, beginH, picWidth, picHeight);
         float r = 0f;
@@ -1561,6 +1565,7 @@ public class PanelColorControl : MonoBehaviour
         {
             return;
         }
+        saveUndo(2);
         Color[] picColors = TextureScale.BilinearGetPixels(pic2D, picWidth, picHeight);
         Color[] bgColors = baseDrawPic.GetPixels(beginX, beginH, picWidth, picHeight);
         float r = 0f;
@@ -2172,6 +2177,36 @@ public class PanelColorControl : MonoBehaviour
             line.SetActive(true);
             isLine = true;
         }
+    }
+
+    /// <summary>
+    /// Records the layers before a fill, stroke, stamp or wipe, as setColorNew does: code 1 keeps
+    /// the colour layer, 2 the stamp layer, 3 both. Past maxUndo + 1 records the oldest is dropped
+    /// with the snapshots its code owns.
+    /// </summary>
+    private void saveUndo(int code)
+    {
+        if (undoInt.Count > maxUndo)
+        {
+            if (undoInt[0] != 2)
+            {
+                undoDraw.RemoveAt(0);
+            }
+            if (undoInt[0] != 1)
+            {
+                undoDrawPic.RemoveAt(0);
+            }
+            undoInt.RemoveAt(0);
+        }
+        if (code != 2)
+        {
+            undoDraw.Add(baseDraw.GetPixels());
+        }
+        if (code != 1)
+        {
+            undoDrawPic.Add(baseDrawPic.GetPixels());
+        }
+        undoInt.Add(code);
     }
 
     /// <summary>

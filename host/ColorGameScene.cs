@@ -139,7 +139,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The two copies of a row of pens (content1 and content2) that the panels loop.
+        /// The two copies of a row of pens (content1 and content2) that the panels loop. The
+        /// scenes use rows of 20: a row loops only when it is at least as long as the screen is
+        /// wide (0.65 a pen, 12.8 wide).
         /// </summary>
         public static GameObject[][] PenRows(GameObject panel, int count, Func<int, string> name, Func<int, Color> color)
         {
@@ -168,7 +170,7 @@ namespace Host
         {
             GameObject panel = DownPanel("panel_down", parent);
             PanelColorDown down = panel.AddComponent<PanelColorDown>();
-            GameObject[][] rows = PenRows(panel, 12, i => "pen" + (i + 1).ToString("d2"), i => Color.white);
+            GameObject[][] rows = PenRows(panel, 20, i => "pen" + (i + 1).ToString("d2"), i => Color.white);
             down.buttons = rows[0];
             down.buttons2 = rows[1];
             down.content1 = rows[0][0].transform.parent.gameObject;
@@ -210,13 +212,13 @@ namespace Host
         }
 
         /// <summary>
-        /// Pattern pens button1..button10, one for each fen2/jf0001..jf0010.
+        /// Pattern pens button1..button20, one for each fen2/jf0001..jf0020.
         /// </summary>
         private static GameObject PatternPanel(GameObject parent)
         {
             GameObject panel = DownPanel("panel_downFen", parent);
             PanelDownFen fen = panel.AddComponent<PanelDownFen>();
-            GameObject[][] rows = PenRows(panel, 10, i => "button" + (i + 1), i => Color.Lerp(Color.white, new Color(0.2f, 0.4f, 0.9f), i / 9f));
+            GameObject[][] rows = PenRows(panel, 20, i => "button" + (i + 1), i => Color.Lerp(Color.white, new Color(0.2f, 0.4f, 0.9f), i / 19f));
             fen.buttons = rows[0];
             fen.buttons2 = rows[1];
             fen.content1 = rows[0][0].transform.parent.gameObject;

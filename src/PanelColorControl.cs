@@ -2302,10 +2302,15 @@ public class PanelColorControl : MonoBehaviour
 
     private void onShare()
     {
+        playShareSound();
+        onOnlySaveScreen();
+    }
+
+    private void playShareSound()
+    {
         AudioManagerScript.getInstance().muteHaha();
         AudioManagerScript.getInstance().playEffect(12);
         AudioManagerScript.getInstance().playPhoto();
-        onOnlySaveScreen();
     }
 
     /// <summary>
@@ -2414,14 +2419,13 @@ public class PanelColorControl : MonoBehaviour
 
     /// <summary>
     /// Share flow. shareType is set first; the sounds are onShare's, and the slides and flash are
-    /// started here, so the panels move once and the type reaches CaptureScreenshot.
+    /// started here (not through onShare, which would reset the type to 4 and slide again), so the
+    /// panels move once and the type reaches CaptureScreenshot.
     /// </summary>
     private void onWeChat()
     {
         shareType = 2;
-        AudioManagerScript.getInstance().muteHaha();
-        AudioManagerScript.getInstance().playEffect(12);
-        AudioManagerScript.getInstance().playPhoto();
+        playShareSound();
         isPause = true;
         LockScreen.getInstance().lockAll();
         // The slides are relative, and CaptureScreenshot reverses them with equal and opposite
@@ -2439,9 +2443,7 @@ public class PanelColorControl : MonoBehaviour
     private void onQQ()
     {
         shareType = 1;
-        AudioManagerScript.getInstance().muteHaha();
-        AudioManagerScript.getInstance().playEffect(12);
-        AudioManagerScript.getInstance().playPhoto();
+        playShareSound();
         isPause = true;
         LockScreen.getInstance().lockAll();
         panel_downAll.transform.DOLocalMoveY(-1.3f, 0.5f, false).SetRelative(true);
@@ -2457,9 +2459,7 @@ public class PanelColorControl : MonoBehaviour
     private void onFriend()
     {
         shareType = 3;
-        AudioManagerScript.getInstance().muteHaha();
-        AudioManagerScript.getInstance().playEffect(12);
-        AudioManagerScript.getInstance().playPhoto();
+        playShareSound();
         isPause = true;
         LockScreen.getInstance().lockAll();
         panel_downAll.transform.DOLocalMoveY(-1.3f, 0.5f, false).SetRelative(true);
@@ -2475,9 +2475,7 @@ public class PanelColorControl : MonoBehaviour
     private void onFaceBook()
     {
         shareType = 4;
-        AudioManagerScript.getInstance().muteHaha();
-        AudioManagerScript.getInstance().playEffect(12);
-        AudioManagerScript.getInstance().playPhoto();
+        playShareSound();
         isPause = true;
         LockScreen.getInstance().lockAll();
         panel_downAll.transform.DOLocalMoveY(-1.3f, 0.5f, false).SetRelative(true);

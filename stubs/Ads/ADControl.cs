@@ -16,8 +16,7 @@ public enum ADSTATE
 
 public enum ADALIGN
 {
-    TOP,
-    BOTTOM
+    TOP
 }
 
 public class NativeInfoBlock

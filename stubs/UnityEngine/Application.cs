@@ -25,13 +25,11 @@ namespace UnityEngine
 
     public enum ScreenOrientation
     {
-        Portrait,
         LandscapeLeft
     }
 
     public enum KeyCode
     {
-        None,
         A,
         Escape
     }

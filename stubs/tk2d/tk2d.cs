@@ -78,16 +78,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
         get { return current; }
     }
 
-    public bool Playing
-    {
-        get { return playing && !paused; }
-    }
-
-    public int CurrentFrame
-    {
-        get { return current == null ? 0 : Math.Min((int)(clipTime * current.fps), current.frames - 1); }
-    }
-
     private tk2dSpriteAnimationClip Clip(string name)
     {
         foreach (tk2dSpriteAnimationClip c in clips)

@@ -27,25 +27,26 @@ namespace Host
             chooser.panel_selectColor = trad.gameObject;
             chooser.panel_selectColorNew = sim.gameObject;
 
-            trad.panelLoadingInstantiate = loading;
-            trad.panelExitInstantiate = exit;
             trad.panel_selectColorNew = sim.gameObject;
-            trad.panel_bg = bg;
-            trad.hand = trad.transform.Find("hand").gameObject;
-            trad.pen = Pens(trad.gameObject);
-            trad.button = Papers(trad.gameObject, 1);
-            trad.loadDone = new int[24];
-            trad.basePos = trad.transform.Find("content/basePos").gameObject;
-
-            sim.panelLoadingInstantiate = loading;
-            sim.panelExitInstantiate = exit;
             sim.panel_selectColor = trad.gameObject;
-            sim.panel_bg = bg;
-            sim.hand = sim.transform.Find("hand").gameObject;
-            sim.pen = Pens(sim.gameObject);
-            sim.button = Papers(sim.gameObject, 25);
-            sim.loadDone = new int[24];
-            sim.basePos = sim.transform.Find("content/basePos").gameObject;
+            Fill(trad, loading, exit, bg, 1);
+            Fill(sim, loading, exit, bg, 25);
+        }
+
+        /// <summary>
+        /// The Inspector fields the two picture panels share.
+        /// </summary>
+        private static void Fill(dynamic panel, GameObject loading, GameObject exit, GameObject bg, int first)
+        {
+            GameObject go = ((MonoBehaviour)panel).gameObject;
+            panel.panelLoadingInstantiate = loading;
+            panel.panelExitInstantiate = exit;
+            panel.panel_bg = bg;
+            panel.hand = go.transform.Find("hand").gameObject;
+            panel.pen = Pens(go);
+            panel.button = Papers(go, first);
+            panel.loadDone = new int[24];
+            panel.basePos = go.transform.Find("content/basePos").gameObject;
         }
 
         /// <summary>

@@ -62,11 +62,6 @@ namespace UnityEngine
             active = value;
         }
 
-        internal void SetActiveQuiet(bool value)
-        {
-            active = value;
-        }
-
         private void Attach(Component c)
         {
             c.owner = this;

@@ -89,11 +89,6 @@ namespace UnityEngine
             {
                 return ((Texture2D)original).Copy();
             }
-            if (original is Sprite)
-            {
-                Sprite s = (Sprite)original;
-                return Sprite.Create(s.texture, s.rect, s.pivot);
-            }
             throw new NotSupportedException("Instantiate of " + original.GetType().Name);
         }
 
@@ -167,7 +162,7 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(src.name);
             go.tag = src.tag;
-            go.SetActiveQuiet(src.activeSelf);
+            go.SetActive(src.activeSelf);
             Transform t = go.transform;
             if (parent != null)
             {

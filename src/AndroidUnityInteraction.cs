@@ -76,6 +76,11 @@ public class AndroidUnityInteraction : MonoBehaviour {
     //展示activity中的table
     public void UTAshowTableScreen(TableScreenEnum e)
     {
+        if (!isSDK)
+            return;
+        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
+        jo.Call("showTableScreen", e.ToString());//从加载器csasset中调用方法
     }
 
     //测试交互（本就包含对话框）

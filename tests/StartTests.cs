@@ -27,6 +27,7 @@ public class StartTests : WorldTest
         Assert.NotNull(Exchange.paintLineSaveNormalSP);
         Assert.Contains(World.Log, l => l.StartsWith("assetbundle: 36 assets"));
         Assert.Contains("scene: home", World.Log);
+        Assert.Contains("activity: showTableScreen(HOME)", World.Log);
     }
 
     [Fact]

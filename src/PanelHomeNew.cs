@@ -384,11 +384,15 @@ public class PanelHomeNew : MonoBehaviour
         {
             // Turning effects on here does not start effect 10 again.
             if ((obs[0] as string).Equals("1"))
+            {
                 Exchange.effectSound = 1;
+                buttonEffect.GetComponent<tk2dSprite>().SetSprite("ck_button_effect");
+            }
             else
             {
                 Exchange.effectSound = 0;
                 AudioManagerScript.getInstance().stopEffect(10);
+                buttonEffect.GetComponent<tk2dSprite>().SetSprite("ck_button_effect_mute");
             }
         }
         if (buttonName.Equals("bg"))
@@ -397,11 +401,13 @@ public class PanelHomeNew : MonoBehaviour
             {
                 Exchange.bgSound = 1;
                 AudioManagerScript.getInstance().playBG(true);
+                buttonBG.GetComponent<tk2dSprite>().SetSprite("ck_button_music");
             }
             else
             {
                 Exchange.bgSound = 0;
                 AudioManagerScript.getInstance().playBG(false);
+                buttonBG.GetComponent<tk2dSprite>().SetSprite("ck_button_music_mute");
             }
         }
     }

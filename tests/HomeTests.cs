@@ -191,8 +191,10 @@ public class HomeTests : WorldTest
         Assert.False(Screens.Playing("bg"));
         Assert.False(Screens.Playing("effect10"));
         Assert.Equal(0, Exchange.effectSound);
+        Assert.Equal("ck_button_music_mute", Screens.SpriteOf("buttonBG"));
         World.Run("sdk homebutton bg 1", "sdk homebutton effect 1");
         Assert.True(Screens.Playing("bg"));
+        Assert.Equal("ck_button_music", Screens.SpriteOf("buttonBG"));
         Assert.Equal(1, Exchange.effectSound);
     }
 

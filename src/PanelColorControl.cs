@@ -99,6 +99,7 @@ public class PanelColorControl : MonoBehaviour
 
     private bool isSlider = false;
     private bool isHand = false;
+    private bool isUndoSaved = false;
 
     private Vector2 v2Eraser = Vector2.zero;
 
@@ -372,7 +373,6 @@ public class PanelColorControl : MonoBehaviour
                         isSlider = true;
                         isHand = false;
                         touchStart = Vector2.zero;
-                        saveUndo(3);
                         eraserTX.SendMessage("play");
                         AudioManagerScript.getInstance().playEraserBar(true);
                     }
@@ -575,6 +575,10 @@ public class PanelColorControl : MonoBehaviour
                 {
                     // On release, if the handle ended lower than the furthest wipe, the whole band
                     // down to that depth is wiped, using the same area rule as updateSlider.
+                    if (penRSaveMax == 0f)
+                    {
+                        saveUndo(3);
+                    }
                     int zy = (int)(44f + 632f * (1f - penRSave));
                     int zz = (int)(632f * penRSave) + 1;
                     int zc = 920 * zz;//80 44 920 / 632
@@ -628,9 +632,16 @@ public class PanelColorControl : MonoBehaviour
                 // points.
                 if (touchStart == Vector2.zero)
                 {
-                    saveUndo(3);
+                    isUndoSaved = false;
                     touchStart = touchEnd;
                     return;
+                }
+                // The undo entry is recorded before the first segment, so a tap that draws
+                // nothing adds none.
+                if (!isUndoSaved)
+                {
+                    saveUndo(3);
+                    isUndoSaved = true;
                 }
                 if (paintType == 2)
                 {
@@ -1638,6 +1649,12 @@ public class PanelColorControl : MonoBehaviour
         {
             if (ff > penRSaveMax)
             {
+                // Nothing is wiped yet in this press while penRSaveMax is 0, so the first wipe
+                // records the undo entry.
+                if (penRSaveMax == 0f)
+                {
+                    saveUndo(3);
+                }
                 // Wipe band in pixels: x 80..999, and y from 44 + 632 * (1 - penRSave) up to 676.
                 // Example: penRSave 0.5 gives y = 360 and height 317 rows.
                 int yy = (int)(44f + 632f * (1f - penRSave));
@@ -2314,7 +2331,7 @@ public class PanelColorControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Menu panel. "quit" saves both layers without the thumbnail and goes back to selection;
+    /// Menu panel. "quit" saves both layers and the thumbnail and goes back to selection;
     /// "image&lt;n&gt;" switches picture.
     /// </summary>
     private void onMenu()
@@ -2344,6 +2361,7 @@ public class PanelColorControl : MonoBehaviour
                 ADControl.getInstance().PanelRestShowCallBack -= onPanelRestShow;
                 AudioManagerScript.getInstance().stopHaha();
                 savePng();
+                saveSmall();
 
                 line.SetActive(true);
                 dc.Clear();

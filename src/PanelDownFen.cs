@@ -254,8 +254,8 @@ public class PanelDownFen : MonoBehaviour {
 	
 
 	/// <summary>
-	/// onUp/onDown and the Photo variants have no callers here; they slide the panel to its saved
-	/// height or hide it at -4.5, deactivating it once hidden.
+	/// PanelColorControl sends onUp/onDown when the tool changes; the Photo variants have no callers
+	/// here. They slide the panel to its saved height or hide it at -4.5, deactivating it once hidden.
 	/// </summary>
 	private void onUp(){
 		transform.DOKill (false);

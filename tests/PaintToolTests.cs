@@ -126,6 +126,11 @@ public class PaintToolTests : WorldTest
         Assert.Equal(0, Draw(225, 200).a);
         World.Run("tap buttonUndo");
         Assert.Equal(White, Draw(225, 200));
+
+        // A brush tap draws nothing, so the undo after it takes back the last fill.
+        World.Run("tap buttonColor", "tap " + At(300, 300), "tap " + At(700, 300), "tap buttonHand", "tap " + At(300, 300), "tap buttonUndo");
+        Assert.Equal(White, Draw(700, 300));
+        Assert.Equal(0, Draw(300, 300).a);
     }
 
     [Fact]

@@ -146,8 +146,10 @@ public class SelectTests : WorldTest
         Assert.Equal("26", Exchange.colorGameNum);
         Assert.Equal(26, Exchange.isFromColorGame);
 
-        World.Run("wait 3", "key escape", "wait 1", "tap buttonQuit", "wait 0.5");
+        List<string> log = World.Run("wait 3", "key escape", "wait 1", "tap buttonQuit", "wait 0.5");
         Assert.Equal("selectColor", Application.loadedLevelName);
+        Assert.Contains(log, l => l.StartsWith("file written: colorGame/26/saveSmall.png"));
+        Assert.Contains(log, l => l.StartsWith("www: file://") && l.Contains("colorGame/26/saveSmall.png ("));
         Assert.Equal(0f, Sim().transform.localPosition.x, 3);
         Assert.Equal(9.6f, Trad().transform.localPosition.x, 3);
         Assert.Equal(y, Sim().GetComponent<tk2dUIScrollableArea>().contentContainer.transform.localPosition.y, 3);

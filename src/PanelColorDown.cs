@@ -194,6 +194,7 @@ void onLoop(){
 		// A press on panel_down records the start point. On release, movement of 10 pixels or less
 		// counts as a tap and picks a button. Anything longer is taken as a scroll drag.
 		if (Input.GetMouseButtonDown (0)) {
+			isScroll=true;
 			Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 			RaycastHit hit;
 			if (Physics.Raycast (ray, out hit)) {
@@ -204,9 +205,9 @@ void onLoop(){
 			}
 		} else if (Input.GetMouseButtonUp (0)) {
 			Vector3 v3f = Input.mousePosition;
-			// If the press began somewhere other than panel_down, v2 still holds an older point,
-			// so the distance check uses that older start.
-			if(Vector3.Distance(v2,v3f)<=10){
+			// A press that began somewhere other than panel_down leaves isScroll set, so its
+			// release picks nothing.
+			if(!isScroll && Vector3.Distance(v2,v3f)<=10){
 				isScroll=false;
 				Ray ray = Camera.main.ScreenPointToRay (v3f);
 				RaycastHit[] hits = Physics.RaycastAll (ray);

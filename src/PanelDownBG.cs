@@ -58,6 +58,7 @@ public class PanelDownBG : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
+            isScroll = true;
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             RaycastHit outHit;
             if (Physics.Raycast(ray, out outHit) && outHit.transform.gameObject.name.Equals("panel_downBG"))
@@ -69,9 +70,9 @@ public class PanelDownBG : MonoBehaviour
         else if (Input.GetMouseButtonUp(0))
         {
             Vector3 v3 = Input.mousePosition;
-            // A release within 10 pixels of the press counts as a tap; anything further counts as
-            // a scroll and selects nothing.
-            if (Vector3.Distance(v2, v3) <= 10)
+            // A release within 10 pixels of a press on the panel counts as a tap; anything further,
+            // or a press elsewhere, counts as a scroll and selects nothing.
+            if (!isScroll && Vector3.Distance(v2, v3) <= 10)
             {
                 isScroll = false;
                 Ray ray = Camera.main.ScreenPointToRay(v3);

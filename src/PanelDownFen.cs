@@ -148,11 +148,12 @@ public class PanelDownFen : MonoBehaviour {
 	void Update () {
 		onLoop ();
 		if(Input.GetMouseButtonDown(0)){
+			isScroll = true;
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			RaycastHit hit;
 			if(Physics.Raycast(ray,out hit)){
-				// A press is tracked only if it starts on the panel itself; v2 keeps its old value
-				// otherwise.
+				// A press is tracked only if it starts on the panel itself; otherwise isScroll stays
+				// set and the release selects nothing.
 				if(hit.transform.gameObject.name.Equals("panel_downFen")){
 					isScroll = false;
 					v2 = Input.mousePosition;
@@ -163,7 +164,7 @@ public class PanelDownFen : MonoBehaviour {
 			Vector3 v3 = Input.mousePosition;
 			// Releases within 10 pixels of the press count as a tap; larger moves are treated as a
 			// scroll.
-			if(Vector3.Distance(v2,v3) <= 10){
+			if(!isScroll && Vector3.Distance(v2,v3) <= 10){
 				isScroll = false;
 				Ray ray = Camera.main.ScreenPointToRay(v3);
 				RaycastHit[] hitAll = Physics.RaycastAll(ray);

@@ -45,6 +45,7 @@ public class PanelDownKuang : MonoBehaviour {
 	
 	void Update () {
 		if(Input.GetMouseButtonDown(0)){
+			isScroll = true;
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			RaycastHit hit;
 			if(Physics.Raycast(ray,out hit)){
@@ -57,7 +58,7 @@ public class PanelDownKuang : MonoBehaviour {
 		else if(Input.GetMouseButtonUp(0)){
 			Vector3 v3 = Input.mousePosition;
 			// Same 10-pixel tap threshold as the colour panel.
-			if(Vector3.Distance(v2,v3) <= 10){
+			if(!isScroll && Vector3.Distance(v2,v3) <= 10){
 				isScroll = false;
 
 				Ray ray = Camera.main.ScreenPointToRay(v3);

@@ -51,13 +51,14 @@ public class PanelDownMenu : MonoBehaviour {
 
     private void Update() {
         if (Input.GetMouseButtonDown(0)) {
+            isScroll = true;
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit)) {
                 if (hit.transform.gameObject.name.Equals("panel_downMenu")) {
                     isScroll = false;
-                    // v2 is only recorded when the press lands on the panel itself, so a release
-                    // elsewhere compares against the last such press.
+                    // v2 is only recorded when the press lands on the panel itself; a press
+                    // elsewhere leaves isScroll set, so its release selects nothing.
                     v2 = Input.mousePosition;
                 }
             }
@@ -66,7 +67,7 @@ public class PanelDownMenu : MonoBehaviour {
             var v3 = Input.mousePosition;
             // Movement of at most 10 screen pixels counts as a tap; anything longer is taken as a
             // scroll and selects nothing.
-            if (Vector3.Distance(v2, v3) <= 10) {
+            if (!isScroll && Vector3.Distance(v2, v3) <= 10) {
                 isScroll = false;
                 Ray ray = Camera.main.ScreenPointToRay(v3);
                 var raycastHits = Physics.RaycastAll(ray);

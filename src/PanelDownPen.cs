@@ -197,6 +197,7 @@ public class PanelDownPen : MonoBehaviour {
     private void Update() {
         onLoop();
         if (Input.GetMouseButtonDown(0)) {
+            isScroll = true;
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit)) {
@@ -208,7 +209,7 @@ public class PanelDownPen : MonoBehaviour {
         }
         else if (Input.GetMouseButtonUp(0)) {
             var v3 = Input.mousePosition;
-            if (Vector3.Distance(v2, v3) <= 10) {
+            if (!isScroll && Vector3.Distance(v2, v3) <= 10) {
                 isScroll = false;
                 Ray ray = Camera.main.ScreenPointToRay(v3);
                 var raycastHits = Physics.RaycastAll(ray);

@@ -159,6 +159,7 @@ public class PanelDownPen1 : MonoBehaviour
 		// A press only arms a tap when it lands on the panel collider itself. Its screen position
 		// is stored to tell taps from drags on release.
 		if (Input.GetMouseButtonDown (0)) {
+			isScroll = true;
 			Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 			RaycastHit hit;
 			if (Physics.Raycast (ray, out hit)) { 
@@ -172,9 +173,9 @@ public class PanelDownPen1 : MonoBehaviour
 
 		} else if (Input.GetMouseButtonUp (0)) {
 			Vector3 pt = Input.mousePosition;
-			// A release within 10 pixels of the press counts as a tap. Anything farther is treated
-			// as a scroll.
-			if (Vector3.Distance (v2, pt) <= 10) {
+			// A release within 10 pixels of an armed press counts as a tap. Anything farther, or a
+			// press that did not arm, is treated as a scroll.
+			if (!isScroll && Vector3.Distance (v2, pt) <= 10) {
 				isScroll = false;
 
 				Ray ray = Camera.main.ScreenPointToRay (pt);

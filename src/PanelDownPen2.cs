@@ -187,6 +187,7 @@ public class PanelDownPen2 : MonoBehaviour
 		this.onLoop();
 		if (Input.GetMouseButtonDown(0))
 		{
+			this.isScroll = true;
 			RaycastHit raycastHit;
 			// A press is recorded only when it starts on the panel itself; v2 keeps the start
 			// point to tell a tap from a drag on release.
@@ -202,7 +203,7 @@ public class PanelDownPen2 : MonoBehaviour
 			Vector3 mousePosition = Input.mousePosition;
 			// A release within 10 pixels of the press counts as a tap; anything farther is treated
 			// as a scroll and selects nothing.
-			if (Vector3.Distance(this.v2, mousePosition) <= 10f)
+			if (!this.isScroll && Vector3.Distance(this.v2, mousePosition) <= 10f)
 			{
 				this.isScroll = false;
 				RaycastHit[] array = Physics.RaycastAll(Camera.main.ScreenPointToRay(mousePosition));

@@ -10,6 +10,7 @@ public class PanelDownPic : MonoBehaviour
     public GameObject currentButton;
     private float savePosY;
     private Vector2 v2;
+    private bool isScroll = true;
 
     void Start()
     {
@@ -32,17 +33,19 @@ public class PanelDownPic : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
+            isScroll = true;
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit) && hit.transform.gameObject.name.Equals("panel_downPic"))
             {
+                isScroll = false;
                 v2 = Input.mousePosition;
             }
         }
         else if (Input.GetMouseButtonUp(0))
         {
-            // Released within 10 pixels of the press: a tap on the stamp under it.
-            if (Vector2.Distance(v2, Input.mousePosition) <= 10)
+            // Released within 10 pixels of a press on the panel: a tap on the stamp under it.
+            if (!isScroll && Vector2.Distance(v2, Input.mousePosition) <= 10)
             {
                 RaycastHit[] hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(Input.mousePosition));
                 foreach (RaycastHit hit in hits)

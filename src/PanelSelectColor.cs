@@ -106,6 +106,7 @@ public class PanelSelectColor : MonoBehaviour
         {//如果不是正在点击中才可以操作
             if (Input.GetMouseButtonDown(0))
             {//点击按下
+                isScroll = true;
                 // The press is recorded only when it lands on the panel itself, giving the anchor
                 // used on release to tell a tap from a drag.
                 Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);//根据屏幕坐标求出射线，（场景不变，镜头角度不变，赞用main）
@@ -122,9 +123,9 @@ public class PanelSelectColor : MonoBehaviour
             else if (Input.GetMouseButtonUp(0))
             {//点击手松开
                 Vector3 v3 = Input.mousePosition;
-                // A release within 10 pixels of the press counts as a tap; anything further is
-                // treated as a scroll and opens nothing.
-                if (Vector3.Distance(v2, v3) <= 10)
+                // A release within 10 pixels of a press on the panel counts as a tap; anything
+                // further, or a press elsewhere, is treated as a scroll and opens nothing.
+                if (!isScroll && Vector3.Distance(v2, v3) <= 10)
                 {//判断下两个位置的距离
                     isScroll = false;
                     Ray ray = Camera.main.ScreenPointToRay(v3);//根据屏幕坐标求出射线，（场景不变，镜头角度不变，赞用main）

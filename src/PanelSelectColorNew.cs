@@ -115,10 +115,11 @@ public class PanelSelectColorNew : MonoBehaviour
 		{
 			if (UnityEngine.Input.GetMouseButtonDown(0))
 			{
+				this.isScroll = true;
 				Ray ray = UnityEngine.Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition);
 				RaycastHit hit;
-				// The press is recorded only when the ray first hits this panel, so taps that
-				// start elsewhere keep the old v2.
+				// The press is recorded only when the ray first hits this panel; taps that start
+				// elsewhere leave isScroll set and open nothing.
 				if (Physics.Raycast(ray, out hit) && ((UnityEngine.Object)((UnityEngine.Component)hit.transform).gameObject).name.Equals("panel_selectColorNew"))
 				{
 					this.isScroll = false;
@@ -130,7 +131,7 @@ public class PanelSelectColorNew : MonoBehaviour
 				Vector3 v1 = UnityEngine.Input.mousePosition;
 				// A press and release within 10 pixels counts as a tap. Anything farther counts as
 				// a scroll and opens no page.
-				if (Vector3.Distance(this.v2, v1) <= 10f)
+				if (!this.isScroll && Vector3.Distance(this.v2, v1) <= 10f)
 				{
 					this.isScroll = false;
 					Ray ray2 = UnityEngine.Camera.main.ScreenPointToRay(v1);

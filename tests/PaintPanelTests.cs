@@ -119,6 +119,10 @@ public class PaintPanelTests : WorldTest
         GameObject pen = Child("panel_downPen1", "content1/pen01");
         Assert.Contains("broadcast: colorS(RGBA(0.900, 0.100, 0.100, 1.000), 1) no listener", Tap(pen));
         Assert.Equal(0.2f, pen.transform.localPosition.y, 3);
+        // A press off the panel arms no tap, even when it is released where the last tap was.
+        Vector3 p = Camera.main.WorldToScreenPoint(pen.transform.TransformPoint(pen.GetComponent<BoxCollider>().center));
+        Assert.DoesNotContain(World.Run(string.Format(CultureInfo.InvariantCulture, "drag 640 700 {0} {1}", p.x, p.y)),
+            l => l.StartsWith("broadcast"));
 
         World.Run("send panel_downPen onDown", "send panel_downBG onUp", "wait 1");
         Assert.DoesNotContain(Tap(Child("panel_downBG", "button00")), l => l.StartsWith("broadcast"));

@@ -304,6 +304,8 @@ public class PanelExit : MonoBehaviour {
 			AndroidJavaClass playerClass = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
 			AndroidJavaObject playerActivity = playerClass.GetStatic<AndroidJavaObject> ("currentActivity");
 			playerActivity.Call (method, args);
+			playerActivity.Dispose ();
+			playerClass.Dispose ();
 		}
 	}
 }

@@ -142,6 +142,7 @@ public class PanelLoading : MonoBehaviour {
 	void onButtonClose(){
 		// Killing the tween first stops a pending step from reading the cleared list.
 		transform.DOKill (false);
+		SendCloseNative ();
 		localNibs = null;
 		keyMonitor.getInstance ().CurrentReceiver = callback;
 		ADControl.getInstance ().closeNativeDelegate (onCallBack);
@@ -169,6 +170,8 @@ public class PanelLoading : MonoBehaviour {
 			AndroidJavaClass playerClass = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
 			AndroidJavaObject playerActivity = playerClass.GetStatic<AndroidJavaObject> ("currentActivity");
 			playerActivity.Call (method, args);
+			playerActivity.Dispose ();
+			playerClass.Dispose ();
 		}
 	}
 }

@@ -90,6 +90,7 @@ public class HomeTests : WorldTest
     public void FreePaintHoldsTheBackKeyOnTheLoadingPanelThenOpensAfterThreeSeconds()
     {
         Screens.Home();
+        PanelLoading.isSDK = true;
         World.Run("tap button1", "wait 0.1");
         Assert.Same(World.Find("PanelLoading(Clone)"), keyMonitor.getInstance().CurrentReceiver);
         World.Run("key escape", "wait 2.7");
@@ -97,7 +98,10 @@ public class HomeTests : WorldTest
         Assert.Equal("home", Application.loadedLevelName);
 
         List<string> log = World.Run("wait 0.3");
+        PanelLoading.isSDK = false;
         Assert.Contains("scene: paintGameFree", log);
+        // The native ad the panel opened closes with it.
+        Assert.Contains("activity: closeNative()", log);
         Assert.DoesNotContain(log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
     }
 

@@ -217,8 +217,15 @@ namespace UnityEngine
         }
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
+        /// <summary>
+        /// The stand-in holds no Java reference, so there is nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
+        }
+
         /// <summary>
         /// The activity stand-in (a device) logs each call. createBmPath answers on the next frame
         /// with getBmPath and a pictures folder, sent to the object it names.

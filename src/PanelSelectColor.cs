@@ -354,6 +354,7 @@ public class PanelSelectColor : MonoBehaviour
         int tempInt = int.Parse(temp);
         if (loadDone[tempInt - 1] >= 0)
         {
+            isRun = true;
             // The pop tween, grow then back, runs before the scroll offset is saved and the
             // loading panel opens.
             button.transform.DOScale(new Vector3(1.265f, 1.265f, 1), 0.1f).SetLoops(2, LoopType.Yoyo).OnComplete(delegate ()

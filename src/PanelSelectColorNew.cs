@@ -334,6 +334,7 @@ public class PanelSelectColorNew : MonoBehaviour
 		int tempInt = int.Parse(temp);
 		if (this.loadDone[tempInt - 1 - 24] >= 0)
 		{
+			this.isRun = true;
 			button.transform.DOScale(new Vector3(1.265f, 1.265f, 1f), 0.1f).SetLoops(2, LoopType.Yoyo).OnComplete(delegate
 			{
 				// The scroll position is stored so that init can restore it on return.

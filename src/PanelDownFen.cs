@@ -142,7 +142,8 @@ public class PanelDownFen : MonoBehaviour {
 		}
 		// Saved so onLoop can compare world positions against distances measured in local units.
 		scale = gameObject.transform.localScale.x;
-		GetComponent<tk2dUIScrollableArea> ().contentContainer.transform.localPosition = new Vector3 (-50000, 0, 0);
+		// The y is kept, so the bounce-in starts from the dropped content.
+		GetComponent<tk2dUIScrollableArea> ().contentContainer.transform.localPosition = new Vector3 (-50000, GetComponent<tk2dUIScrollableArea> ().contentContainer.transform.localPosition.y, 0);
 	}
 
 	void Update () {

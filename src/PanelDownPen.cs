@@ -164,9 +164,10 @@ public class PanelDownPen : MonoBehaviour {
         // Read after any landscape scaling, because onLoop compares world positions and needs the
         // final scale.
         scale = gameObject.transform.localScale.x;
-        // The container is moved far away and each copy carries the opposite offset.
+        // The container is moved far away and each copy carries the opposite offset. Its y is
+        // kept, so the entrance tween still starts 2 units low.
         transform.GetComponent<tk2dUIScrollableArea>().contentContainer.transform.localPosition =
-            new Vector3(-50000f, 0, 0);
+            new Vector3(-50000f, transform.GetComponent<tk2dUIScrollableArea>().contentContainer.transform.localPosition.y, 0);
     }
 
     private void onLoop() {

@@ -148,8 +148,9 @@ public class PanelDownPen1 : MonoBehaviour
 		// The scale is captured after the possible rescale, because onLoop compares world
 		// positions that include this scale.
 		scale = gameObject.transform.localScale.x;
-		// This must run before init, which offsets content1 by +50000 to cancel it.
-		transform.GetComponent<tk2dUIScrollableArea> ().contentContainer.transform.localPosition = new Vector3 (-50000, 0, 0);
+		// This must run before init, which offsets content1 by +50000 to cancel it. The y is kept
+		// for the entrance tween.
+		transform.GetComponent<tk2dUIScrollableArea> ().contentContainer.transform.localPosition = new Vector3 (-50000, transform.GetComponent<tk2dUIScrollableArea> ().contentContainer.transform.localPosition.y, 0);
 	}
 
 	void Update ()

@@ -51,6 +51,8 @@ public class PaintPanelTests : WorldTest
     public void ATapPicksAPenRaisesItMovesHandAndStarOntoItAndBroadcastsItsColour()
     {
         World.Load("paintGameFree");
+        // The pens spring up from 2 units below in their first second.
+        World.Run("wait 1");
         AssertPicks("panel_downPen", "colorS2(" + Yellow + ", 1)");
         AssertPicks("panel_downPen1", "colorS(" + Yellow + ", 1)");
         World.Run("send panel_downPen onDown", "send panel_downPen2 onUp", "wait 1");
@@ -116,6 +118,7 @@ public class PaintPanelTests : WorldTest
     public void TappingTheCurrentPenSendsItsColourAgainAndTheCurrentPickNothing()
     {
         World.Load("paintGameFree");
+        World.Run("wait 1");
         GameObject pen = Child("panel_downPen1", "content1/pen01");
         Assert.Contains("broadcast: colorS(RGBA(0.900, 0.100, 0.100, 1.000), 1) no listener", Tap(pen));
         Assert.Equal(0.2f, pen.transform.localPosition.y, 3);

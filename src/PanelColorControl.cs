@@ -506,6 +506,7 @@ public class PanelColorControl : MonoBehaviour
                                     {
                                         GameObject.Destroy(go);
                                         setPicTexture2D(v2SavetouchStart, tt, picName);
+                                        Texture2D.Destroy(tt);
                                         tt = null;
                                         picAnCount--;
                                     };
@@ -532,6 +533,7 @@ public class PanelColorControl : MonoBehaviour
                                     {
                                         GameObject.Destroy(go);
                                         setPicTexture2D(v2SavetouchStart, tt, picName);
+                                        Texture2D.Destroy(tt);
                                         tt = null;
                                         picAnCount--;
                                     };
@@ -1794,7 +1796,7 @@ public class PanelColorControl : MonoBehaviour
             buttonEye.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
             panel_down.SendMessage("onUpCheckColor", false);
         }
-        if (picName.Equals("_name"))
+        if (picName.Equals(_name))
         {
             ;
         }
@@ -2408,7 +2410,7 @@ public class PanelColorControl : MonoBehaviour
         panel_down.transform.GetComponent<tk2dCameraAnchor>().enabled = false;
         panel_down.transform.DOLocalMoveY(panel_down.transform.localPosition.y - 2f, 1f, false);
         panel_downPic.transform.GetComponent<tk2dCameraAnchor>().enabled = false;
-        panel_downPic.transform.DOLocalMoveY(panel_down.transform.localPosition.y - 2f, 1f, false);
+        panel_downPic.transform.DOLocalMoveY(panel_downPic.transform.localPosition.y - 2f, 1f, false);
         bgSpriteDown.SetActive(false);
         bgSprite.transform.DOScaleX(1f, 1f).OnUpdate(delegate()
         {
@@ -2812,9 +2814,8 @@ public class PanelColorControl : MonoBehaviour
         Texture2D screenShot = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGB24, false);
         screenShot.ReadPixels(rect, 0, 0);
         screenShot.Apply();
-        // hh is the 12-hour clock, so a morning and an evening capture at the same clock reading
-        // get the same file name and the later one overwrites the earlier.
-        string strTime = System.DateTime.Now.ToString("yyyyMMddhhmmss");
+        // HH is the 24-hour clock, so a morning and an evening capture get different file names.
+        string strTime = System.DateTime.Now.ToString("yyyyMMddHHmmss");
         byte[] bytes = screenShot.EncodeToPNG();
         string filename = dir + "/" + strTime + ".png";
         string filenameSend = filename;
@@ -2834,6 +2835,7 @@ public class PanelColorControl : MonoBehaviour
                 LockScreen.getInstance().unlockAll();
             });
             bytes = null;
+            Texture2D.Destroy(screenShot);
             screenShot = null;
         }
         else
@@ -2847,6 +2849,7 @@ public class PanelColorControl : MonoBehaviour
                 LockScreen.getInstance().unlockAll();
             });
             bytes = null;
+            Texture2D.Destroy(screenShot);
             screenShot = null;
         }
     }
@@ -2865,6 +2868,7 @@ public class PanelColorControl : MonoBehaviour
         byte[] bytSmall = screenShot.EncodeToPNG();
         File.WriteAllBytes(pathSmall, bytSmall);
         bytSmall = null;
+        Texture2D.Destroy(screenShot);
         screenShot = null;
     }
 

@@ -256,6 +256,7 @@ public class PanelSelectColor : MonoBehaviour
                 // 391.3-pixel one gets 0.5, keeping the aspect ratio.
                 go0.transform.localScale = new Vector3((195.65f / ((float)www0.texture.width)), (195.65f / ((float)www0.texture.width)), 1);
                 sprite = null;
+                www0.Dispose();
                 www0 = null;
                 go0 = null;
                 pngType = 2;
@@ -279,6 +280,7 @@ public class PanelSelectColor : MonoBehaviour
                     go0.transform.localScale = new Vector3((195.65f / ((float)www0.texture.width)), (195.65f / ((float)www0.texture.width)), 1);
                     sprite = null;
                     go0 = null;
+                    www0.Dispose();
                     www0 = null;
                     pngType = 2;
                 }
@@ -514,6 +516,9 @@ public class PanelSelectColor : MonoBehaviour
         isStop = stop;
         if (loadOrder.Count > 0 && !isStop)
         {
+            // A load still running from before the stop would chain on as well; it is stopped
+            // and its head loads again.
+            StopAllCoroutines();
             StartCoroutine(getSavePngYY(loadOrder[0]));
         }
     }

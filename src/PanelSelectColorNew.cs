@@ -247,6 +247,7 @@ public class PanelSelectColorNew : MonoBehaviour
 				// A 391-pixel-wide save gets about 0.5004 on both axes.
 				part.transform.localScale = new Vector3(195.65001f / wwwMode.texture.width, 195.65001f / wwwMode.texture.width, 1f);
 				sprite = null;
+				wwwMode.Dispose();
 				wwwMode = null;
 				part = null;
 				pngType = 2;
@@ -283,6 +284,7 @@ public class PanelSelectColorNew : MonoBehaviour
 					part2.transform.localScale = new Vector3(195.65001f / wwwMode.texture.width, 195.65001f / wwwMode.texture.width, 1f);
 					sprite2 = null;
 					part2 = null;
+					wwwMode.Dispose();
 					wwwMode = null;
 					pngType = 2;
 				}
@@ -493,6 +495,7 @@ public class PanelSelectColorNew : MonoBehaviour
 		this.isStop = stop;
 		if (this.loadOrder.Count > 0 && !this.isStop)
 		{
+			base.StopAllCoroutines();
 			base.StartCoroutine(this.getSavePngYY(this.loadOrder[0], false));
 		}
 	}

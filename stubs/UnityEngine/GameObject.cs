@@ -241,6 +241,11 @@ namespace UnityEngine
             return Player.StartCoroutine(this, routine);
         }
 
+        public void StopAllCoroutines()
+        {
+            Player.StopCoroutines(this);
+        }
+
         public void Invoke(string methodName, float time)
         {
             Player.AddInvoke(this, methodName, time);

@@ -271,6 +271,17 @@ namespace UnityEngine
             return co;
         }
 
+        internal static void StopCoroutines(MonoBehaviour owner)
+        {
+            foreach (Coroutine co in coroutines)
+            {
+                if (co.owner == owner)
+                {
+                    co.done = true;
+                }
+            }
+        }
+
         internal static void AddInvoke(MonoBehaviour owner, string methodName, float delay)
         {
             timers.Add(new KeyValuePair<double, Action>(Time.Now + delay, delegate()

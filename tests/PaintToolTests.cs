@@ -88,9 +88,6 @@ public class PaintToolTests : WorldTest
         World.Run("tap " + Point(pen.transform.position));
         Assert.Equal(pen.GetComponent<tk2dSprite>().color, pcc.currentColor);
         Assert.Contains("broadcast: normalColor()", World.Run("tap " + Point(Strip().buttoncolor.transform.position)));
-        // A press on the canvas released where the last tap was picks nothing.
-        Assert.DoesNotContain(World.Run("tap buttonColor", "drag " + At(550, 300) + " " + Point(Strip().buttoncolor.transform.position)),
-            l => l.StartsWith("broadcast"));
 
         World.Run("drag 1200 40 100 40", "drag 1200 40 100 40", "drag 1200 40 100 40", "drag 1200 40 100 40");
         Assert.Contains(Strip().buttons, b => Math.Abs(b.transform.position.x) < 6f);

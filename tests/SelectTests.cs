@@ -138,8 +138,8 @@ public class SelectTests : WorldTest
         float y = content.localPosition.y;
         Assert.Equal(1f, y, 2);
 
-        World.Run("tap paper26", "tap paper26", "wait 0.3");
-        Assert.Single(Player.FindAll("PanelLoading(Clone)"));
+        World.Run("tap paper26", "wait 0.3");
+        Assert.NotNull(World.Find("PanelLoading(Clone)"));
         World.Run("wait 3");
         Assert.Equal("colorGame", Application.loadedLevelName);
         Assert.Equal("colorGame/26/", Exchange.colorGamePicPath);

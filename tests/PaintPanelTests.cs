@@ -13,12 +13,17 @@ public class PaintPanelTests : WorldTest
     }
 
     /// <summary>
-    /// Taps the screen point of the object's collider.
+    /// The screen point of the object's collider, as "X Y".
     /// </summary>
-    private static List<string> Tap(GameObject go)
+    private static string Point(GameObject go)
     {
         Vector3 p = Camera.main.WorldToScreenPoint(go.transform.TransformPoint(go.GetComponent<BoxCollider>().center));
-        return World.Run(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));
+        return string.Format(CultureInfo.InvariantCulture, "{0} {1}", p.x, p.y);
+    }
+
+    private static List<string> Tap(GameObject go)
+    {
+        return World.Run("tap " + Point(go));
     }
 
     /// <summary>
@@ -123,9 +128,7 @@ public class PaintPanelTests : WorldTest
         Assert.Contains("broadcast: colorS(RGBA(0.900, 0.100, 0.100, 1.000), 1) no listener", Tap(pen));
         Assert.Equal(0.2f, pen.transform.localPosition.y, 3);
         // A press off the panel arms no tap, even when it is released where the last tap was.
-        Vector3 p = Camera.main.WorldToScreenPoint(pen.transform.TransformPoint(pen.GetComponent<BoxCollider>().center));
-        Assert.DoesNotContain(World.Run(string.Format(CultureInfo.InvariantCulture, "drag 640 700 {0} {1}", p.x, p.y)),
-            l => l.StartsWith("broadcast"));
+        Assert.DoesNotContain(World.Run("drag 640 700 " + Point(pen)), l => l.StartsWith("broadcast"));
 
         World.Run("send panel_downPen onDown", "send panel_downBG onUp", "wait 1");
         Assert.DoesNotContain(Tap(Child("panel_downBG", "button00")), l => l.StartsWith("broadcast"));

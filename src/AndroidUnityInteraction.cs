@@ -668,7 +668,7 @@ public class AndroidUnityInteraction : MonoBehaviour {
         line = (GameObject)Instantiate(bundle.LoadAsset("lineGO"));
 
         GameObject normal = null;
-        normal = Instantiate(bundle.LoadAsset<GameObject>("normalGO")) as GameObject;
+        normal = Instantiate(bundle.LoadAsset<GameObject>("normalGO"));
 
         Exchange.paintLineSaveNormalSP = normal.GetComponent<SpriteRenderer>().sprite;
         Exchange.paintLineSaveNormalLineSP = line.GetComponent<SpriteRenderer>().sprite;

@@ -161,7 +161,7 @@ public class PanelColorControl : MonoBehaviour
         AudioManagerScript.getInstance().playButton();
         ADControl.getInstance().IsCanShowRest = false;
         ADControl.getInstance().IsShow = true;
-        GameObject panelPush = GameObject.Instantiate(panelPushInstantiate2) as GameObject;
+        GameObject panelPush = GameObject.Instantiate(panelPushInstantiate2);
         panelPush.GetComponent<PanelPush>().initDelegate("push", "color", delegate(string paras)
         {
             ADControl.getInstance().IsShow = false;
@@ -240,7 +240,7 @@ public class PanelColorControl : MonoBehaviour
         ADControl.getInstance().hideBanner(true);
         ADControl.getInstance().IsCanShowRest = false;
         ADControl.getInstance().IsShow = true;
-        GameObject panelExit = GameObject.Instantiate(panelExitInstantiate) as GameObject;
+        GameObject panelExit = GameObject.Instantiate(panelExitInstantiate);
         panelExit.GetComponent<PanelExit>().initDelegate("xiuxi", delegate(string paras)
         {
             ADControl.getInstance().IsShow = false;
@@ -400,8 +400,8 @@ public class PanelColorControl : MonoBehaviour
                                 // Tap position to map index. A tap 1 world unit right and 0.5 up
                                 // from the corner, with scale 0.93, gives x 108, y 54, index 54 *
                                 // 1080 + 108.
-                                long yy = (long)Mathf.RoundToInt(touchStart.y / scale.y);
-                                long xx = (long)Mathf.RoundToInt(touchStart.x / scale.x);
+                                long yy = Mathf.RoundToInt(touchStart.y / scale.y);
+                                long xx = Mathf.RoundToInt(touchStart.x / scale.x);
                                 // Map pixels with zero alpha lie outside any fillable region, so
                                 // the tap is ignored.
                                 if (colorPng[yy * 1080 + xx].a == 0)
@@ -437,8 +437,8 @@ public class PanelColorControl : MonoBehaviour
                             touchStart = Vector2.zero;
                             Vector2 v2SavetouchStart = touchPoint - new Vector2(r.x, r.y);
                             v2SavetouchStart *= 100;
-                            long yy = (long)Mathf.RoundToInt(v2SavetouchStart.y / scale.y);
-                            long xx = (long)Mathf.RoundToInt(v2SavetouchStart.x / scale.x);
+                            long yy = Mathf.RoundToInt(v2SavetouchStart.y / scale.y);
+                            long xx = Mathf.RoundToInt(v2SavetouchStart.x / scale.x);
                             // Only the index is kept; the stroke itself starts from the first move
                             // frame.
                             checkIndex = yy * 1080 + xx;
@@ -460,8 +460,8 @@ public class PanelColorControl : MonoBehaviour
                             touchStart = Vector2.zero;
                             Vector2 v2SavetouchStart = touchPoint - new Vector2(r.x, r.y);
                             v2SavetouchStart *= 100;
-                            long yy = (long)Mathf.RoundToInt(v2SavetouchStart.y / scale.y);
-                            long xx = (long)Mathf.RoundToInt(v2SavetouchStart.x / scale.x);
+                            long yy = Mathf.RoundToInt(v2SavetouchStart.y / scale.y);
+                            long xx = Mathf.RoundToInt(v2SavetouchStart.x / scale.x);
                             checkIndex = yy * 1080 + xx;
                         }
                         else if (paintType == 3)
@@ -487,8 +487,8 @@ public class PanelColorControl : MonoBehaviour
                                     picAnCount++;
                                     // Each animation keeps its own copy of the stamp texture, so
                                     // switching stamps mid-animation does not change what lands.
-                                    Texture2D tt = Texture2D.Instantiate(pic2D) as Texture2D;
-                                    GameObject go = GameObject.Instantiate(picAnInstantiate1) as GameObject;
+                                    Texture2D tt = Texture2D.Instantiate(pic2D);
+                                    GameObject go = GameObject.Instantiate(picAnInstantiate1);
                                     go.transform.position = touchPoint;
                                     if (UIadaptation.getXY().x >= UIadaptation.getXY().y)
                                     {
@@ -516,8 +516,8 @@ public class PanelColorControl : MonoBehaviour
                                     Vector2 v2SavetouchStart = touchStart; //临时保存此次坐标
                                     picAnCount++;
                                     AudioManagerScript.getInstance().playPicPaint(picName);
-                                    Texture2D tt = Texture2D.Instantiate(pic2D) as Texture2D;
-                                    GameObject go = GameObject.Instantiate(picAnInstantiate2) as GameObject;
+                                    Texture2D tt = Texture2D.Instantiate(pic2D);
+                                    GameObject go = GameObject.Instantiate(picAnInstantiate2);
                                     go.transform.position = touchPoint;
                                     if (UIadaptation.getXY().x >= UIadaptation.getXY().y)
                                     {
@@ -1743,9 +1743,9 @@ public class PanelColorControl : MonoBehaviour
     /// </summary>
     public static Color ChangeColor(Color color, float correctionFactor)
     {
-        float red = (float)color.r;
-        float green = (float)color.g;
-        float blue = (float)color.b;
+        float red = color.r;
+        float green = color.g;
+        float blue = color.b;
 
         if (correctionFactor < 0)
         {
@@ -2346,7 +2346,7 @@ public class PanelColorControl : MonoBehaviour
         AudioManagerScript.getInstance().playButton();
         ADControl.getInstance().IsCanShowRest = false;
         ADControl.getInstance().IsShow = true;
-        GameObject panelPush = GameObject.Instantiate(panelPushInstantiate) as GameObject;
+        GameObject panelPush = GameObject.Instantiate(panelPushInstantiate);
         panelPush.GetComponent<PanelPush>().initDelegate("fanhui", "color", delegate(string paras)
         {
             ADControl.getInstance().IsShow = false;

@@ -268,7 +268,7 @@ void onLoop(){
 			hand.transform.parent = currentButton.transform;
 			hand.transform.localPosition = new Vector3 (0.161f, 0.02f, 0);
 			// The tap effect is spawned above the button and removed after one second.
-			GameObject g = Instantiate (touchTX, button.transform.position + new Vector3 (0, 0.7f, 0), button.transform.localRotation) as GameObject;
+			GameObject g = Instantiate (touchTX, button.transform.position + new Vector3 (0, 0.7f, 0), button.transform.localRotation);
 			Destroy (g, 1);
 			if(!Exchange.isChen){
 				star.transform.parent = currentButton.transform.Find ("face");
@@ -286,7 +286,7 @@ void onLoop(){
 				currentButton.transform.Find ("s").GetComponent<tk2dSprite> ().SetSprite ("pen3_2");
 			hand.transform.parent = currentButton.transform;
 			hand.transform.localPosition = new Vector3 (0.161f, 0.02f, 0);
-			GameObject g = Instantiate (touchTX, button.transform.position + new Vector3 (0, 0.7f, 0), button.transform.localRotation) as GameObject;
+			GameObject g = Instantiate (touchTX, button.transform.position + new Vector3 (0, 0.7f, 0), button.transform.localRotation);
 			Destroy (g, 1);
 			if(!Exchange.isChen){
 				star.transform.parent = currentButton.transform.Find ("face");

@@ -239,7 +239,7 @@ public class PanelDownFen : MonoBehaviour {
 		hand.transform.parent = currentButton.transform;
 		hand.transform.localPosition = new Vector3 (0.147f,0,0);
 		// Tap effect spawned 0.7 above the button and removed after one second.
-		GameObject g0 = (GameObject)Instantiate(touchTX, button.transform.position + new Vector3(0,0.7f,0), button.transform.localRotation);
+		GameObject g0 = Instantiate(touchTX, button.transform.position + new Vector3(0,0.7f,0), button.transform.localRotation);
 		Destroy(g0, 1);
 
 		if(!Exchange.isChen){

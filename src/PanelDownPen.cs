@@ -257,7 +257,7 @@ public class PanelDownPen : MonoBehaviour {
         Color color2 = button.GetComponent<tk2dSprite>().color;
         // The colour is broadcast before currentButton changes, using the tapped crayon's sprite
         // tint.
-        Messenger.Broadcast("colorS2", (Color) color2, 1);
+        Messenger.Broadcast("colorS2", color2, 1);
 
         button.transform.DOKill();
         button.transform.DOLocalMoveY(0.2f, 0.2f).SetEase(Ease.OutBack);
@@ -269,7 +269,7 @@ public class PanelDownPen : MonoBehaviour {
         hand.transform.localPosition = new Vector3(0.147f, 0, 0);
 
         GameObject touch =
-            (GameObject) Instantiate(touchTX, button.transform.position + new Vector3(0, 0.7f, 0),
+            Instantiate(touchTX, button.transform.position + new Vector3(0, 0.7f, 0),
                 button.transform.localRotation);
         // The touch effect is an instance of touchTX and is cleaned up after one second.
         Destroy(touch, 1f);

@@ -253,7 +253,7 @@ public class PanelDownPen1 : MonoBehaviour
 		hand.transform.parent = currentButton.transform;
 		hand.transform.localPosition = new Vector3 (0.147f, 0, 0);
 
-		GameObject tx = Instantiate (touchTX, button.transform.position + new Vector3 (0, 0.7f, 0), button.transform.localRotation) as GameObject;
+		GameObject tx = Instantiate (touchTX, button.transform.position + new Vector3 (0, 0.7f, 0), button.transform.localRotation);
 		// The touch effect lives for one second.
 		Destroy (tx, 1);
 

@@ -23,21 +23,21 @@ public class PanelDownPen2 : MonoBehaviour
 		{
 			// Row length = n pens * pen width + (n - 1) inner gaps + one extra gap. For 10 pens
 			// here: 10 * 0.7 + 9 * 0.2 + 0.2 = 9.0.
-			this.contentL = (float)this.buttons.Length * 0.7f + ((float)this.buttons.Length - 1f) * 0.2f + 0.2f;
-			this.screenL = (float)Screen.width / 100f;
+			this.contentL = this.buttons.Length * 0.7f + (this.buttons.Length - 1f) * 0.2f + 0.2f;
+			this.screenL = Screen.width / 100f;
 			// The value from Screen.width is overwritten; the visible width used for wrapping is
 			// 11.52 scaled by the adaptation x factor.
 			this.screenL = 11.52f * UIadaptation.getXY().x;
 			// Left start so the row is centred on zero; each pen i is later placed at num + step *
 			// (i + 1).
-			num = -((float)this.buttons.Length / 2f) * 0.7f - ((float)this.buttons.Length / 2f + 1f - 1f) * 0.2f;
+			num = -(this.buttons.Length / 2f) * 0.7f - (this.buttons.Length / 2f + 1f - 1f) * 0.2f;
 		}
 		else
 		{
-			this.contentL = (float)this.buttons.Length * 0.4f + ((float)this.buttons.Length - 1f) * 0.25f + 0.25f;
-			this.screenL = (float)Screen.width / 100f;
+			this.contentL = this.buttons.Length * 0.4f + (this.buttons.Length - 1f) * 0.25f + 0.25f;
+			this.screenL = Screen.width / 100f;
 			this.screenL = 11.52f * UIadaptation.getXY().x;
-			num = -((float)this.buttons.Length / 2f) * 0.4f - ((float)this.buttons.Length / 2f + 1f - 1f) * 0.25f;
+			num = -(this.buttons.Length / 2f) * 0.4f - (this.buttons.Length / 2f + 1f - 1f) * 0.25f;
 		}
 		string str = "an";
 		for (int i = 0; i <= this.buttons.Length - 1; i++)
@@ -94,13 +94,13 @@ public class PanelDownPen2 : MonoBehaviour
 			this.buttons2[i].transform.Find("mouse").GetComponent<tk2dSpriteAnimator>().SetFrame(UnityEngine.Random.Range(1, 31));
 			if (Exchange.isChen)
 			{
-				this.buttons[i].transform.localPosition = new Vector3(num + 0.9f * (float)(i + 1), 0.6f, -2f);
-				this.buttons2[i].transform.localPosition = new Vector3(num + 0.9f * (float)(i + 1), 0.6f, -2f);
+				this.buttons[i].transform.localPosition = new Vector3(num + 0.9f * (i + 1), 0.6f, -2f);
+				this.buttons2[i].transform.localPosition = new Vector3(num + 0.9f * (i + 1), 0.6f, -2f);
 			}
 			else
 			{
-				this.buttons[i].transform.localPosition = new Vector3(num + 0.65f * (float)(i + 1), -0.07f, -2f);
-				this.buttons2[i].transform.localPosition = new Vector3(num + 0.65f * (float)(i + 1), -0.07f, -2f);
+				this.buttons[i].transform.localPosition = new Vector3(num + 0.65f * (i + 1), -0.07f, -2f);
+				this.buttons2[i].transform.localPosition = new Vector3(num + 0.65f * (i + 1), -0.07f, -2f);
 			}
 		}
 		// currentButton starts raised to the selected height; onPress lowers the previous pen back

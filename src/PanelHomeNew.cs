@@ -50,7 +50,7 @@ public class PanelHomeNew : MonoBehaviour
             // callback, whatever the result.
             ADControl.getInstance().IsShow = true;
 
-            GameObject panelExit = Instantiate(panelExitInstantiate) as GameObject;
+            GameObject panelExit = Instantiate(panelExitInstantiate);
             // The callback gets "close", "quit" or "image" plus a number; any other string leaves
             // the panel open and changes nothing.
             panelExit.GetComponent<PanelExit>().initDelegate("tuichu", delegate(string str)
@@ -115,7 +115,7 @@ public class PanelHomeNew : MonoBehaviour
         ADControl.getInstance().IsCanShowRest = false;
         ADControl.getInstance().IsShow = true;
 
-        GameObject panelExit = Instantiate(panelExitInstantiate) as GameObject;
+        GameObject panelExit = Instantiate(panelExitInstantiate);
         panelExit.GetComponent<PanelExit>().initDelegate("xiuxi", delegate(string str)
         {
             ADControl.getInstance().IsShow = false;
@@ -264,7 +264,7 @@ public class PanelHomeNew : MonoBehaviour
         ADControl.getInstance().PanelRestShowCallBack -= onPanelRestShow;
         ADControl.getInstance().IsCanShowRest = false;
 
-        GameObject panelLoading = Instantiate(panelLoadingInstantiate) as GameObject;
+        GameObject panelLoading = Instantiate(panelLoadingInstantiate);
         panelLoading.GetComponent<PanelLoading>().initDelegate(delegate(string paras)
         {
             if (paras.Equals("close"))

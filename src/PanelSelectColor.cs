@@ -42,7 +42,7 @@ public class PanelSelectColor : MonoBehaviour
         ADControl.getInstance().hideBanner(true);//隐藏banner广告
         ADControl.getInstance().IsCanShowRest = false;
         ADControl.getInstance().IsShow = true;
-        GameObject panelExit = Instantiate(panelExitInstantiate) as GameObject;
+        GameObject panelExit = Instantiate(panelExitInstantiate);
         panelExit.GetComponent<PanelExit>().initDelegate("xiuxi", delegate (string paras)
         {
             ADControl.getInstance().IsShow = false;
@@ -254,7 +254,7 @@ public class PanelSelectColor : MonoBehaviour
                 go0.GetComponent<SpriteRenderer>().sprite = sprite;
                 // Both axes use the width, so a 195.65-pixel-wide thumbnail gets scale 1 and a
                 // 391.3-pixel one gets 0.5, keeping the aspect ratio.
-                go0.transform.localScale = new Vector3((195.65f / ((float)www0.texture.width)), (195.65f / ((float)www0.texture.width)), 1);
+                go0.transform.localScale = new Vector3((195.65f / www0.texture.width), (195.65f / www0.texture.width), 1);
                 sprite = null;
                 www0.Dispose();
                 www0 = null;
@@ -277,7 +277,7 @@ public class PanelSelectColor : MonoBehaviour
                     Sprite sprite = Sprite.Create(www0.texture, new Rect(0, 0, www0.texture.width, www0.texture.height), new Vector2(0.5f, 0.5f));
                     GameObject go0 = button[i - 1].transform.Find("line").gameObject;
                     go0.GetComponent<SpriteRenderer>().sprite = sprite;
-                    go0.transform.localScale = new Vector3((195.65f / ((float)www0.texture.width)), (195.65f / ((float)www0.texture.width)), 1);
+                    go0.transform.localScale = new Vector3((195.65f / www0.texture.width), (195.65f / www0.texture.width), 1);
                     sprite = null;
                     go0 = null;
                     www0.Dispose();
@@ -370,7 +370,7 @@ public class PanelSelectColor : MonoBehaviour
                 ADControl.getInstance().hideBanner(true);
                 ADControl.getInstance().PanelRestShowCallBack -= onPanelRestShow;//去除侦听
                 ADControl.getInstance().IsCanShowRest = false;
-                GameObject panelExit = Instantiate(panelLoadingInstantiate) as GameObject;
+                GameObject panelExit = Instantiate(panelLoadingInstantiate);
                 panelExit.GetComponent<PanelLoading>().initDelegate(delegate (string paras)
                 {
                     if (paras.Equals("close"))

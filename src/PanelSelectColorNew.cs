@@ -66,7 +66,7 @@ public class PanelSelectColorNew : MonoBehaviour
 			}
 			else if (paras.StartsWith("image"))
 			{
-				ADControl.getInstance().PanelRestShowCallBack -= new ADControl.panelRestShow(this.onPanelRestShow);
+				ADControl.getInstance().PanelRestShowCallBack -= this.onPanelRestShow;
 				Exchange.colorGameNum = paras.Replace("image", string.Empty);
 				Exchange.colorGamePicPath = "colorGame/" + Exchange.colorGameNum + "/";
 				Exchange.isFromColorGame = int.Parse(Exchange.colorGameNum);
@@ -99,8 +99,8 @@ public class PanelSelectColorNew : MonoBehaviour
 	{
 		if (UIadaptation.getXY().x >= UIadaptation.getXY().y)
 		{
-			((UnityEngine.Component)base.transform).GetComponent<tk2dUIScrollableArea>().VisibleAreaLength *= UIadaptation.getOnly();
-			((UnityEngine.Component)this.basePos.transform.parent).transform.localScale = new Vector3(UIadaptation.getOnly() * ((UnityEngine.Component)this.basePos.transform.parent).transform.localScale.x, UIadaptation.getOnly() * ((UnityEngine.Component)this.basePos.transform.parent).transform.localScale.y, 1f);
+			base.transform.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength *= UIadaptation.getOnly();
+			this.basePos.transform.parent.transform.localScale = new Vector3(UIadaptation.getOnly() * this.basePos.transform.parent.transform.localScale.x, UIadaptation.getOnly() * this.basePos.transform.parent.transform.localScale.y, 1f);
 			base.GetComponent<tk2dUIScrollableArea>().contentContainer.transform.localPosition = new Vector3(0f, Exchange.selectContentPosYNew, 0f);
 		}
 		else
@@ -120,7 +120,7 @@ public class PanelSelectColorNew : MonoBehaviour
 				RaycastHit hit;
 				// The press is recorded only when the ray first hits this panel; taps that start
 				// elsewhere leave isScroll set and open nothing.
-				if (Physics.Raycast(ray, out hit) && ((UnityEngine.Object)((UnityEngine.Component)hit.transform).gameObject).name.Equals("panel_selectColorNew"))
+				if (Physics.Raycast(ray, out hit) && hit.transform.gameObject.name.Equals("panel_selectColorNew"))
 				{
 					this.isScroll = false;
 					this.v2 = UnityEngine.Input.mousePosition;
@@ -139,9 +139,9 @@ public class PanelSelectColorNew : MonoBehaviour
 					// Only the first hit tagged colorButton is opened, even if several overlap.
 					foreach (RaycastHit hit2 in hits)
 					{
-						if (((UnityEngine.Component)hit2.transform).gameObject.tag.Equals("colorButton"))
+						if (hit2.transform.gameObject.tag.Equals("colorButton"))
 						{
-							this.onPress(((UnityEngine.Component)hit2.transform).gameObject);
+							this.onPress(hit2.transform.gameObject);
 							break;
 						}
 					}
@@ -156,7 +156,7 @@ public class PanelSelectColorNew : MonoBehaviour
 
 	private void init()
 	{
-		((UnityEngine.Behaviour)base.GetComponent<tk2dCameraAnchor>()).enabled = false;
+		base.GetComponent<tk2dCameraAnchor>().enabled = false;
 		if (Exchange.selectColorTorSfromWhere.Equals("home"))
 		{
 			// This puts the panel 9.6 to the left, the same distance onHome slides it back.
@@ -174,15 +174,15 @@ public class PanelSelectColorNew : MonoBehaviour
 		}
 		for (int i = 0; i <= this.pen.Length - 1; i++)
 		{
-			((UnityEngine.Component)this.pen[i].transform.Find("mouse")).GetComponent<tk2dSpriteAnimator>().PlayFromFrame(UnityEngine.Random.Range(1, 31));
+			this.pen[i].transform.Find("mouse").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(UnityEngine.Random.Range(1, 31));
 		}
 		for (int j = 1; j <= this.button.Length; j++)
 		{
 			// The sprite name is the button name without "paper", so "paper26" uses sprite "26".
-			this.button[j - 1].GetComponent<tk2dSprite>().SetSprite(((UnityEngine.Object)this.button[j - 1].gameObject).name.Replace("paper", string.Empty));
+			this.button[j - 1].GetComponent<tk2dSprite>().SetSprite(this.button[j - 1].gameObject.name.Replace("paper", string.Empty));
 			this.loadOrder.Add(j + 24);
 		}
-		((UnityEngine.Component)base.transform).GetComponent<tk2dUIScrollableArea>().contentContainer.transform.localPosition = new Vector3(0f, Exchange.selectColorContentY2, 0f);
+		base.transform.GetComponent<tk2dUIScrollableArea>().contentContainer.transform.localPosition = new Vector3(0f, Exchange.selectColorContentY2, 0f);
 	}
 
 	/// <summary>
@@ -240,7 +240,7 @@ public class PanelSelectColorNew : MonoBehaviour
 			}
 			if (wwwMode.error == null)
 			{
-				Sprite sprite = Sprite.Create(wwwMode.texture, new Rect(0f, 0f, (float)wwwMode.texture.width, (float)wwwMode.texture.height), new Vector2(0.5f, 0.5f));
+				Sprite sprite = Sprite.Create(wwwMode.texture, new Rect(0f, 0f, wwwMode.texture.width, wwwMode.texture.height), new Vector2(0.5f, 0.5f));
 				GameObject part = this.button[i - 1 - 24].transform.Find("line").gameObject;
 				part.GetComponent<SpriteRenderer>().sprite = sprite;
 				// The scale is set from the width alone, so the thumbnail keeps its aspect ratio.
@@ -278,7 +278,7 @@ public class PanelSelectColorNew : MonoBehaviour
 				}
 				if (wwwMode.error == null)
 				{
-					Sprite sprite2 = Sprite.Create(wwwMode.texture, new Rect(0f, 0f, (float)wwwMode.texture.width, (float)wwwMode.texture.height), new Vector2(0.5f, 0.5f));
+					Sprite sprite2 = Sprite.Create(wwwMode.texture, new Rect(0f, 0f, wwwMode.texture.width, wwwMode.texture.height), new Vector2(0.5f, 0.5f));
 					GameObject part2 = this.button[i - 1 - 24].transform.Find("line").gameObject;
 					part2.GetComponent<SpriteRenderer>().sprite = sprite2;
 					part2.transform.localScale = new Vector3(195.65001f / wwwMode.texture.width, 195.65001f / wwwMode.texture.width, 1f);
@@ -332,7 +332,7 @@ public class PanelSelectColorNew : MonoBehaviour
 	{
 		// Characters 5 and 6 of the name are the page number, so "paper26" gives "26". This needs
 		// names of at least seven characters with digits there, or int.Parse throws.
-		string temp = ((UnityEngine.Object)button).name.Substring(5, 2);
+		string temp = button.name.Substring(5, 2);
 		int tempInt = int.Parse(temp);
 		if (this.loadDone[tempInt - 1 - 24] >= 0)
 		{
@@ -340,7 +340,7 @@ public class PanelSelectColorNew : MonoBehaviour
 			button.transform.DOScale(new Vector3(1.265f, 1.265f, 1f), 0.1f).SetLoops(2, LoopType.Yoyo).OnComplete(delegate
 			{
 				// The scroll position is stored so that init can restore it on return.
-				Exchange.selectColorContentY2 = ((UnityEngine.Component)base.transform).GetComponent<tk2dUIScrollableArea>().contentContainer.transform.localPosition.y;
+				Exchange.selectColorContentY2 = base.transform.GetComponent<tk2dUIScrollableArea>().contentContainer.transform.localPosition.y;
 				AudioManagerScript.getInstance().playButton();
 				Exchange.colorGamePicPath = "colorGame/" + temp + "/";
 				Exchange.colorGameNum = temp;
@@ -348,7 +348,7 @@ public class PanelSelectColorNew : MonoBehaviour
 				ADControl.getInstance().hideBanner(true);
 				// The rest prompt is unhooked before the scene changes, so it cannot fire into
 				// this panel while loading.
-				ADControl.getInstance().PanelRestShowCallBack -= new ADControl.panelRestShow(this.onPanelRestShow);
+				ADControl.getInstance().PanelRestShowCallBack -= this.onPanelRestShow;
 				ADControl.getInstance().IsCanShowRest = false;
 				GameObject panelLoading = UnityEngine.Object.Instantiate(this.panelLoadingInstantiate);
 				panelLoading.GetComponent<PanelLoading>().initDelegate(delegate(string paras)
@@ -393,14 +393,14 @@ public class PanelSelectColorNew : MonoBehaviour
 						});
 						// Pens are staggered by 0.1 s each. The last one starts latest and
 						// finishes last.
-						this.pen[i].transform.DOLocalMoveY(0.5f, 0.3f, false).SetLoops(2, LoopType.Yoyo).SetDelay((float)i * 0.1f).SetRelative(true).OnComplete(delegate
+						this.pen[i].transform.DOLocalMoveY(0.5f, 0.3f, false).SetLoops(2, LoopType.Yoyo).SetDelay(i * 0.1f).SetRelative(true).OnComplete(delegate
 						{
 							this.isCanTouchPen = true;
 						});
 					}
 					else
 					{
-						this.pen[i].transform.DOLocalMoveY(0.5f, 0.3f, false).SetLoops(2, LoopType.Yoyo).SetDelay((float)i * 0.1f).SetRelative(true);
+						this.pen[i].transform.DOLocalMoveY(0.5f, 0.3f, false).SetLoops(2, LoopType.Yoyo).SetDelay(i * 0.1f).SetRelative(true);
 					}
 				}
 			}
@@ -444,7 +444,7 @@ public class PanelSelectColorNew : MonoBehaviour
 	private void onHome()
 	{
 		ADControl.getInstance().IsCanShowRest = false;
-		ADControl.getInstance().PanelRestShowCallBack -= new ADControl.panelRestShow(this.onPanelRestShow);
+		ADControl.getInstance().PanelRestShowCallBack -= this.onPanelRestShow;
 		AudioManagerScript.getInstance().playEffect(6);
 		AudioManagerScript.getInstance().playButton();
 		AudioManagerScript.getInstance().playSelectColorPaper();
@@ -476,7 +476,7 @@ public class PanelSelectColorNew : MonoBehaviour
 		ADControl.getInstance().IsCanShowRest = true;
 		// This pairs with the unsubscribes in onHome and onPress. Calling showDone twice without
 		// either would subscribe twice.
-		ADControl.getInstance().PanelRestShowCallBack += new ADControl.panelRestShow(this.onPanelRestShow);
+		ADControl.getInstance().PanelRestShowCallBack += this.onPanelRestShow;
 		this.isRun = false;
 		this.setCurrentGO();
 		this.onStopLoad(false);

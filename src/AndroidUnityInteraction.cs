@@ -627,11 +627,9 @@ public class AndroidUnityInteraction : MonoBehaviour {
         }
 
 
-        GameObject line = null;
-        line = (GameObject)Instantiate(bundle.assetBundle.LoadAsset("lineGO"));
+        GameObject line = (GameObject)Instantiate(bundle.assetBundle.LoadAsset("lineGO"));
         
-        GameObject normal = null;
-        normal = (GameObject)Instantiate(bundle.assetBundle.LoadAsset("normalGO"));
+        GameObject normal = (GameObject)Instantiate(bundle.assetBundle.LoadAsset("normalGO"));
 
         Exchange.paintLineSaveNormalSP = normal.GetComponent<SpriteRenderer>().sprite;
         Exchange.paintLineSaveNormalLineSP = line.GetComponent<SpriteRenderer>().sprite;
@@ -662,13 +660,11 @@ public class AndroidUnityInteraction : MonoBehaviour {
         yield return acr;
         AssetBundle bundle = acr.assetBundle;
 
-        GameObject line = null;
         // Each prefab is instantiated only to read its sprite. The copies are destroyed
         // afterwards, and the sprites stay referenced in Exchange.
-        line = (GameObject)Instantiate(bundle.LoadAsset("lineGO"));
+        GameObject line = (GameObject)Instantiate(bundle.LoadAsset("lineGO"));
 
-        GameObject normal = null;
-        normal = Instantiate(bundle.LoadAsset<GameObject>("normalGO"));
+        GameObject normal = Instantiate(bundle.LoadAsset<GameObject>("normalGO"));
 
         Exchange.paintLineSaveNormalSP = normal.GetComponent<SpriteRenderer>().sprite;
         Exchange.paintLineSaveNormalLineSP = line.GetComponent<SpriteRenderer>().sprite;

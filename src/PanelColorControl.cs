@@ -2818,7 +2818,6 @@ public class PanelColorControl : MonoBehaviour
         string strTime = System.DateTime.Now.ToString("yyyyMMddHHmmss");
         byte[] bytes = screenShot.EncodeToPNG();
         string filename = dir + "/" + strTime + ".png";
-        string filenameSend = filename;
         Debug.Log(filename);
         System.IO.File.WriteAllBytes(filename, bytes);
         // shareType 4 only saves, and the panels slide back. Other types also send
@@ -2840,7 +2839,7 @@ public class PanelColorControl : MonoBehaviour
         }
         else
         {
-            GameObject.FindGameObjectWithTag("Android").SendMessage("UTAopenSharePoint", shareType.ToString() + ",AndroidAndUnity," + filenameSend);
+            GameObject.FindGameObjectWithTag("Android").SendMessage("UTAopenSharePoint", shareType.ToString() + ",AndroidAndUnity," + filename);
             panel_downAll.transform.DOLocalMoveY(1.3f, 0.5f, false).SetRelative(true).SetEase(Ease.OutSine);
             panel_left.transform.DOLocalMoveX(2f, 0.5f, false).SetRelative(true).SetEase(Ease.OutSine);
             panel_right.transform.DOLocalMoveX(-2f, 0.55f, false).SetRelative(true).SetEase(Ease.OutSine).OnComplete(delegate()

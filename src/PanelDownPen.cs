@@ -299,8 +299,7 @@ public class PanelDownPen : MonoBehaviour {
     /// </summary>
     private void onDownPhoto() {
         transform.DOKill();
-        var dowm = transform.DOLocalMoveY(-4.5f, 0.5f);
-        dowm.OnComplete(() => { });
+        transform.DOLocalMoveY(-4.5f, 0.5f).OnComplete(() => { });
     }
 
     private void onUpPhoto() {

@@ -325,7 +325,6 @@ public class PanelSelectColorNew : MonoBehaviour
 			// Once the queue is empty the bundle reference is dropped.
 			this.allBundle = null;
 		}
-		yield break;
 	}
 
 	private void onPress(GameObject button)
@@ -367,7 +366,6 @@ public class PanelSelectColorNew : MonoBehaviour
 					}
 				});
 			});
-			return;
 		}
 	}
 

@@ -6,7 +6,7 @@ public class PanelColorDown:MonoBehaviour {
 	public GameObject touchTx;
 	public GameObject panelColorControl;
 	public GameObject[] colorInstantiate;
-	private Vector2 v2;
+	private Vector2 pressPos;
 	public GameObject currentButton;
 	public GameObject[] buttons;
 	public GameObject[] buttons2;
@@ -200,16 +200,16 @@ void onLoop(){
 			if (Physics.Raycast (ray, out hit)) {
 				if(hit.transform.gameObject.name.Equals("panel_down")){
 					isScroll=false;
-					v2 = Input.mousePosition;
+					pressPos = Input.mousePosition;
 				}
 			}
 		} else if (Input.GetMouseButtonUp (0)) {
-			Vector3 v3f = Input.mousePosition;
+			Vector3 releasePos = Input.mousePosition;
 			// A press that began somewhere other than panel_down leaves isScroll set, so its
 			// release picks nothing.
-			if(!isScroll && Vector3.Distance(v2,v3f)<=10){
+			if(!isScroll && Vector3.Distance(pressPos,releasePos)<=10){
 				isScroll=false;
-				Ray ray = Camera.main.ScreenPointToRay (v3f);
+				Ray ray = Camera.main.ScreenPointToRay (releasePos);
 				RaycastHit[] hits = Physics.RaycastAll (ray);
 				// RaycastAll hits come in no set order, so when buttons overlap, the first
 				// colorButton found is used.

@@ -12,7 +12,7 @@ public class PanelDownBG : MonoBehaviour
     private float savePosY;
     private bool isScroll = true;
     public GameObject content;
-    private Vector2 v2;
+    private Vector2 pressPos;
 
     // Use this for initialization
     void Start()
@@ -64,18 +64,18 @@ public class PanelDownBG : MonoBehaviour
             if (Physics.Raycast(ray, out outHit) && outHit.transform.gameObject.name.Equals("panel_downBG"))
             {
                 isScroll = false;
-                v2 = Input.mousePosition;
+                pressPos = Input.mousePosition;
             }
         }
         else if (Input.GetMouseButtonUp(0))
         {
-            Vector3 v3 = Input.mousePosition;
+            Vector3 releasePos = Input.mousePosition;
             // A release within 10 pixels of a press on the panel counts as a tap; anything further,
             // or a press elsewhere, counts as a scroll and selects nothing.
-            if (!isScroll && Vector3.Distance(v2, v3) <= 10)
+            if (!isScroll && Vector3.Distance(pressPos, releasePos) <= 10)
             {
                 isScroll = false;
-                Ray ray = Camera.main.ScreenPointToRay(v3);
+                Ray ray = Camera.main.ScreenPointToRay(releasePos);
                 RaycastHit[] hits = Physics.RaycastAll(ray);
                 // Only the first hit tagged colorButton is used.
                 foreach (RaycastHit rh in hits)

@@ -7,7 +7,7 @@ using DG.Tweening;
 /// </summary>
 public class PanelDownFen : MonoBehaviour {
 
-	private Vector2 v2;
+	private Vector2 pressPos;
 	public GameObject[] buttons;
 	public GameObject[] buttons2;
 	public GameObject hand;
@@ -157,17 +157,17 @@ public class PanelDownFen : MonoBehaviour {
 				// set and the release selects nothing.
 				if(hit.transform.gameObject.name.Equals("panel_downFen")){
 					isScroll = false;
-					v2 = Input.mousePosition;
+					pressPos = Input.mousePosition;
 				}
 			}
 		}
 		else if(Input.GetMouseButtonUp(0)){
-			Vector3 v3 = Input.mousePosition;
+			Vector3 releasePos = Input.mousePosition;
 			// Releases within 10 pixels of the press count as a tap; larger moves are treated as a
 			// scroll.
-			if(!isScroll && Vector3.Distance(v2,v3) <= 10){
+			if(!isScroll && Vector3.Distance(pressPos,releasePos) <= 10){
 				isScroll = false;
-				Ray ray = Camera.main.ScreenPointToRay(v3);
+				Ray ray = Camera.main.ScreenPointToRay(releasePos);
 				RaycastHit[] hitAll = Physics.RaycastAll(ray);
 				// Only the first colour-tagged hit is handled.
 				foreach(RaycastHit hit in hitAll){

@@ -6,7 +6,7 @@ using DG.Tweening;
 /// </summary>
 public class PanelDownKuang : MonoBehaviour {
 
-	private Vector2 v2;
+	private Vector2 pressPos;
 	public GameObject currentButton;
 	private float savePosY;
 	private bool isScroll = true;
@@ -51,17 +51,17 @@ public class PanelDownKuang : MonoBehaviour {
 			if(Physics.Raycast(ray,out hit)){
 				if(hit.transform.gameObject.name.Equals("panel_downKuang")){
 					isScroll = false;
-					v2 = Input.mousePosition;
+					pressPos = Input.mousePosition;
 				}
 			}
 		}
 		else if(Input.GetMouseButtonUp(0)){
-			Vector3 v3 = Input.mousePosition;
+			Vector3 releasePos = Input.mousePosition;
 			// Same 10-pixel tap threshold as the colour panel.
-			if(!isScroll && Vector3.Distance(v2,v3) <= 10){
+			if(!isScroll && Vector3.Distance(pressPos,releasePos) <= 10){
 				isScroll = false;
 
-				Ray ray = Camera.main.ScreenPointToRay(v3);
+				Ray ray = Camera.main.ScreenPointToRay(releasePos);
 				RaycastHit[] hitAll = Physics.RaycastAll(ray);
 				foreach(RaycastHit hit in hitAll){
 					if(hit.transform.gameObject.tag.Equals("colorButton")){

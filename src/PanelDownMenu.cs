@@ -3,7 +3,7 @@ using DG.Tweening;
 using UnityEngine;
 
 public class PanelDownMenu : MonoBehaviour {
-    private Vector2 v2;
+    private Vector2 pressPos;
     public GameObject currentButton;
     private float savePosY;
     private bool isScroll = true;
@@ -57,19 +57,19 @@ public class PanelDownMenu : MonoBehaviour {
             if (Physics.Raycast(ray, out hit)) {
                 if (hit.transform.gameObject.name.Equals("panel_downMenu")) {
                     isScroll = false;
-                    // v2 is only recorded when the press lands on the panel itself; a press
+                    // pressPos is only recorded when the press lands on the panel itself; a press
                     // elsewhere leaves isScroll set, so its release selects nothing.
-                    v2 = Input.mousePosition;
+                    pressPos = Input.mousePosition;
                 }
             }
         }
         else if (Input.GetMouseButtonUp(0)) {
-            var v3 = Input.mousePosition;
+            var releasePos = Input.mousePosition;
             // Movement of at most 10 screen pixels counts as a tap; anything longer is taken as a
             // scroll and selects nothing.
-            if (!isScroll && Vector3.Distance(v2, v3) <= 10) {
+            if (!isScroll && Vector3.Distance(pressPos, releasePos) <= 10) {
                 isScroll = false;
-                Ray ray = Camera.main.ScreenPointToRay(v3);
+                Ray ray = Camera.main.ScreenPointToRay(releasePos);
                 var raycastHits = Physics.RaycastAll(ray);
                 foreach (var raycastHit in raycastHits) {
                     if (raycastHit.transform.gameObject.tag.Equals("colorButton")) {

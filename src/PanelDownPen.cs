@@ -4,7 +4,7 @@ using UnityEngine;
 using Random = UnityEngine.Random;
 
 public class PanelDownPen : MonoBehaviour {
-    private Vector2 v2;
+    private Vector2 pressPos;
 
     public GameObject[] buttons;
     public GameObject[] buttons2;
@@ -204,15 +204,15 @@ public class PanelDownPen : MonoBehaviour {
             if (Physics.Raycast(ray, out hit)) {
                 if (hit.transform.gameObject.name.Equals("panel_downPen")) {
                     isScroll = false;
-                    v2 = Input.mousePosition;
+                    pressPos = Input.mousePosition;
                 }
             }
         }
         else if (Input.GetMouseButtonUp(0)) {
-            var v3 = Input.mousePosition;
-            if (!isScroll && Vector3.Distance(v2, v3) <= 10) {
+            var releasePos = Input.mousePosition;
+            if (!isScroll && Vector3.Distance(pressPos, releasePos) <= 10) {
                 isScroll = false;
-                Ray ray = Camera.main.ScreenPointToRay(v3);
+                Ray ray = Camera.main.ScreenPointToRay(releasePos);
                 var raycastHits = Physics.RaycastAll(ray);
                 foreach (var raycastHit in raycastHits) {
                     if (raycastHit.transform.gameObject.tag.Equals("colorButton")) {

@@ -5,7 +5,7 @@ using System;
 public class PanelDownPen1 : MonoBehaviour
 {
 
-    private Vector2 v2;
+    private Vector2 pressPos;
     public GameObject[] buttons;
     public GameObject[] buttons2;
     public GameObject hand;
@@ -168,18 +168,18 @@ public class PanelDownPen1 : MonoBehaviour
 				if (hit.transform.gameObject.name.Equals ("panel_downPen1")) {
 					isScroll = false;
 				
-					v2 = Input.mousePosition;
+					pressPos = Input.mousePosition;
 				}
 			}
 
 		} else if (Input.GetMouseButtonUp (0)) {
-			Vector3 pt = Input.mousePosition;
+			Vector3 releasePos = Input.mousePosition;
 			// A release within 10 pixels of an armed press counts as a tap. Anything farther, or a
 			// press that did not arm, is treated as a scroll.
-			if (!isScroll && Vector3.Distance (v2, pt) <= 10) {
+			if (!isScroll && Vector3.Distance (pressPos, releasePos) <= 10) {
 				isScroll = false;
 
-				Ray ray = Camera.main.ScreenPointToRay (pt);
+				Ray ray = Camera.main.ScreenPointToRay (releasePos);
 				// RaycastAll is used because the panel's own collider can be hit before the pen.
 				// The first hit tagged colorButton wins.
 				RaycastHit[] hits = Physics.RaycastAll (ray);

@@ -189,12 +189,12 @@ public class PanelDownPen2 : MonoBehaviour
 		{
 			this.isScroll = true;
 			RaycastHit raycastHit;
-			// A press is recorded only when it starts on the panel itself; v2 keeps the start
+			// A press is recorded only when it starts on the panel itself; pressPos keeps the start
 			// point to tell a tap from a drag on release.
 			if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out raycastHit) && raycastHit.transform.gameObject.name.Equals("panel_downPen2"))
 			{
 				this.isScroll = false;
-				this.v2 = Input.mousePosition;
+				this.pressPos = Input.mousePosition;
 				return;
 			}
 		}
@@ -203,7 +203,7 @@ public class PanelDownPen2 : MonoBehaviour
 			Vector3 mousePosition = Input.mousePosition;
 			// A release within 10 pixels of the press counts as a tap; anything farther is treated
 			// as a scroll and selects nothing.
-			if (!this.isScroll && Vector3.Distance(this.v2, mousePosition) <= 10f)
+			if (!this.isScroll && Vector3.Distance(this.pressPos, mousePosition) <= 10f)
 			{
 				this.isScroll = false;
 				RaycastHit[] array = Physics.RaycastAll(Camera.main.ScreenPointToRay(mousePosition));
@@ -326,7 +326,7 @@ public class PanelDownPen2 : MonoBehaviour
 
 	private bool isScroll = true;
 
-	private Vector2 v2;
+	private Vector2 pressPos;
 
 	public GameObject currentButton;
 

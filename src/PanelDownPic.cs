@@ -9,7 +9,7 @@ public class PanelDownPic : MonoBehaviour
 {
     public GameObject currentButton;
     private float savePosY;
-    private Vector2 v2;
+    private Vector2 pressPos;
     private bool isScroll = true;
 
     void Start()
@@ -39,13 +39,13 @@ public class PanelDownPic : MonoBehaviour
             if (Physics.Raycast(ray, out hit) && hit.transform.gameObject.name.Equals("panel_downPic"))
             {
                 isScroll = false;
-                v2 = Input.mousePosition;
+                pressPos = Input.mousePosition;
             }
         }
         else if (Input.GetMouseButtonUp(0))
         {
             // Released within 10 pixels of a press on the panel: a tap on the stamp under it.
-            if (!isScroll && Vector2.Distance(v2, Input.mousePosition) <= 10)
+            if (!isScroll && Vector2.Distance(pressPos, Input.mousePosition) <= 10)
             {
                 RaycastHit[] hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(Input.mousePosition));
                 foreach (RaycastHit hit in hits)

@@ -29,7 +29,7 @@ public class PanelSelectColor : MonoBehaviour
     private bool isCanTouchPen = true;//是否可以点击铅笔
     public GameObject basePos;//这是存放对应图片的三角形对象父对象
     public GameObject panel_bg;//存放panel动物视频背景
-    private Vector2 v2 = Vector2.zero;//处理点击使用的变量
+    private Vector2 pressPos = Vector2.zero;//处理点击使用的变量
     private GameObject currentButton = null;//当前点击的button对象
     private bool isRun = false;//不管是home后退，或者点击button都不能在操作其它，直到后退执行完毕
     private bool isStop;//是否停止读取，如果因为文件IO存储操作造成读取失败（一般OOM问题比较多，加载久一点还是容易的）
@@ -116,19 +116,19 @@ public class PanelSelectColor : MonoBehaviour
                     if (hitInfo.transform.gameObject.name.Equals("panel_selectColor"))
                     {
                         isScroll = false;
-                        v2 = Input.mousePosition;//将坐标置这个变量里
+                        pressPos = Input.mousePosition;//将坐标置这个变量里
                     }
                 }
             }
             else if (Input.GetMouseButtonUp(0))
             {//点击手松开
-                Vector3 v3 = Input.mousePosition;
+                Vector3 releasePos = Input.mousePosition;
                 // A release within 10 pixels of a press on the panel counts as a tap; anything
                 // further, or a press elsewhere, is treated as a scroll and opens nothing.
-                if (!isScroll && Vector3.Distance(v2, v3) <= 10)
+                if (!isScroll && Vector3.Distance(pressPos, releasePos) <= 10)
                 {//判断下两个位置的距离
                     isScroll = false;
-                    Ray ray = Camera.main.ScreenPointToRay(v3);//根据屏幕坐标求出射线，（场景不变，镜头角度不变，赞用main）
+                    Ray ray = Camera.main.ScreenPointToRay(releasePos);//根据屏幕坐标求出射线，（场景不变，镜头角度不变，赞用main）
                     // RaycastAll is used because other colliders may sit in front of the button;
                     // the first one tagged "colorButton" wins.
                     RaycastHit[] hitInfos = Physics.RaycastAll(ray);

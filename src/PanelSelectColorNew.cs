@@ -29,7 +29,7 @@ public class PanelSelectColorNew : MonoBehaviour
 
 	public GameObject panel_bg;
 
-	private Vector2 v2;
+	private Vector2 pressPos;
 
 	private GameObject currentButton;
 
@@ -123,18 +123,18 @@ public class PanelSelectColorNew : MonoBehaviour
 				if (Physics.Raycast(ray, out hit) && hit.transform.gameObject.name.Equals("panel_selectColorNew"))
 				{
 					this.isScroll = false;
-					this.v2 = UnityEngine.Input.mousePosition;
+					this.pressPos = UnityEngine.Input.mousePosition;
 				}
 			}
 			else if (UnityEngine.Input.GetMouseButtonUp(0))
 			{
-				Vector3 v1 = UnityEngine.Input.mousePosition;
+				Vector3 releasePos = UnityEngine.Input.mousePosition;
 				// A press and release within 10 pixels counts as a tap. Anything farther counts as
 				// a scroll and opens no page.
-				if (!this.isScroll && Vector3.Distance(this.v2, v1) <= 10f)
+				if (!this.isScroll && Vector3.Distance(this.pressPos, releasePos) <= 10f)
 				{
 					this.isScroll = false;
-					Ray ray2 = UnityEngine.Camera.main.ScreenPointToRay(v1);
+					Ray ray2 = UnityEngine.Camera.main.ScreenPointToRay(releasePos);
 					RaycastHit[] hits = Physics.RaycastAll(ray2);
 					// Only the first hit tagged colorButton is opened, even if several overlap.
 					foreach (RaycastHit hit2 in hits)

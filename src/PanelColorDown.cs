@@ -249,9 +249,9 @@ void onLoop(){
 						currentButton.transform.Find ("mouse").GetComponent<tk2dSpriteAnimator> ().Stop ();
 						currentButton.transform.Find ("s").GetComponent<tk2dSprite> ().SetSprite ("pen3_1");
 						if (!Exchange.isChen) {
-							string animations = "pt" + Random.Range (1, 4).ToString ();
+							string animationName = "pt" + Random.Range (1, 4).ToString ();
 							currentButton.transform.Find ("face").GetComponent<tk2dSpriteAnimator> ().Resume ();
-								currentButton.transform.Find ("face").GetComponent<tk2dSpriteAnimator> ().PlayFromFrame (animations, Random.Range (1, 25));
+								currentButton.transform.Find ("face").GetComponent<tk2dSpriteAnimator> ().PlayFromFrame (animationName, Random.Range (1, 25));
 							currentButton.transform.Find ("mouse").GetComponent<tk2dSpriteAnimator> ().Play ("pt" + Random.Range (1, 4));
 							}
 					}
@@ -268,8 +268,8 @@ void onLoop(){
 			hand.transform.parent = currentButton.transform;
 			hand.transform.localPosition = new Vector3 (0.161f, 0.02f, 0);
 			// The tap effect is spawned above the button and removed after one second.
-			GameObject g = Instantiate (touchTX, button.transform.position + new Vector3 (0, 0.7f, 0), button.transform.localRotation);
-			Destroy (g, 1);
+			GameObject touch = Instantiate (touchTX, button.transform.position + new Vector3 (0, 0.7f, 0), button.transform.localRotation);
+			Destroy (touch, 1);
 			if(!Exchange.isChen){
 				star.transform.parent = currentButton.transform.Find ("face");
 				star.transform.localPosition = new Vector3 (0, 0, 0);
@@ -286,8 +286,8 @@ void onLoop(){
 				currentButton.transform.Find ("s").GetComponent<tk2dSprite> ().SetSprite ("pen3_2");
 			hand.transform.parent = currentButton.transform;
 			hand.transform.localPosition = new Vector3 (0.161f, 0.02f, 0);
-			GameObject g = Instantiate (touchTX, button.transform.position + new Vector3 (0, 0.7f, 0), button.transform.localRotation);
-			Destroy (g, 1);
+			GameObject touch = Instantiate (touchTX, button.transform.position + new Vector3 (0, 0.7f, 0), button.transform.localRotation);
+			Destroy (touch, 1);
 			if(!Exchange.isChen){
 				star.transform.parent = currentButton.transform.Find ("face");
 				star.transform.localPosition = new Vector3 (0, 0, 0);

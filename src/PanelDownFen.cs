@@ -37,49 +37,49 @@ public class PanelDownFen : MonoBehaviour {
 		// adaptation factor.
 		screenL = 11.52f * UIadaptation.getXY().x;
 
-		// Left start so the row is centred; with 10 buttons xx = -2 - 1.5 = -3.5, and the first
-		// button sits at xx + 0.65.
-		float xx = - buttons.Length / 2f * 0.4f - (buttons.Length / 2f + 1 - 1) * 0.25f;
+		// Left start so the row is centred; with 10 buttons firstPosX = -2 - 1.25 = -3.25, and the
+		// first button sits at firstPosX + 0.65.
+		float firstPosX = - buttons.Length / 2f * 0.4f - (buttons.Length / 2f + 1 - 1) * 0.25f;
 
-		string sname = "an";
-		int index = 0;
+		string animationName = "an";
+		int currentAni = 0;
 		for (int i = 0; i <= buttons.Length -1; i++) { 
-			// Random.Range with ints excludes the upper bound, so index is 1..11 and roughly a
-			// third of buttons take the "index < 5" branch.
-			index = Random.Range(1,12);
-			sname = "an" + index.ToString();
-			if (index >= 5) {
+			// Random.Range with ints excludes the upper bound, so currentAni is 1..11 and roughly a
+			// third of buttons take the "currentAni < 5" branch.
+			currentAni = Random.Range(1,12);
+			animationName = "an" + currentAni.ToString();
+			if (currentAni >= 5) {
 				if (Exchange.isChen) {
-					sname = "an" + Random.Range(1,5).ToString();
+					animationName = "an" + Random.Range(1,5).ToString();
 					// Play, pause and set a frame to show a still random frame instead of a
 					// running animation.
-					buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(sname,Random.Range(1,20));
+					buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName,Random.Range(1,20));
 					buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
 					buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().SetFrame(Random.Range(1,20));
 
-					buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(sname,Random.Range(1,20));
+					buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName,Random.Range(1,20));
 					buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
 					buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().SetFrame(Random.Range(1,20));
 				} else {
-					sname = "pt" + Random.Range(1,4).ToString();
-					buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(sname,Random.Range(1,18));
+					animationName = "pt" + Random.Range(1,4).ToString();
+					buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName,Random.Range(1,18));
 					buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
 					buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().SetFrame(Random.Range(1,12));
 					buttons[i].transform.Find("mouse").GetComponent<tk2dSpriteAnimator>().Play("pt" + Random.Range(1,4).ToString());
 
-					buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(sname,Random.Range(1,18));
+					buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName,Random.Range(1,18));
 					buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
 					buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().SetFrame(Random.Range(1,12));
 					buttons2[i].transform.Find("mouse").GetComponent<tk2dSpriteAnimator>().Play("pt" + Random.Range(1,4).ToString());
 				}
 			} else {
 				if (Exchange.isChen) {
-					buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(sname,Random.Range(1,20));
-					buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(sname,Random.Range(1,20));
+					buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName,Random.Range(1,20));
+					buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName,Random.Range(1,20));
 				} else {
-					sname = "pt" + Random.Range(1,4).ToString();
-					buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(sname,Random.Range(1,25));
-					buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(sname,Random.Range(1,25));
+					animationName = "pt" + Random.Range(1,4).ToString();
+					buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName,Random.Range(1,25));
+					buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName,Random.Range(1,25));
 				}
 			}
 
@@ -94,8 +94,8 @@ public class PanelDownFen : MonoBehaviour {
 
 			// Both copies get identical positions so the two halves of the loop look the same; the
 			// 0.65 step equals 0.4 width plus 0.25 gap.
-			buttons[i].transform.localPosition = new Vector3(xx + 0.65f * (i+1),-0.07f, -2);
-			buttons2[i].transform.localPosition = new Vector3(xx + 0.65f * (i+1), -0.07f, -2);
+			buttons[i].transform.localPosition = new Vector3(firstPosX + 0.65f * (i+1),-0.07f, -2);
+			buttons2[i].transform.localPosition = new Vector3(firstPosX + 0.65f * (i+1), -0.07f, -2);
 		}
 		// The selected button starts raised to 0.2, matching the height onPress lifts a selection
 		// to.
@@ -223,9 +223,9 @@ public class PanelDownFen : MonoBehaviour {
 			currentButton.transform.Find ("s").GetComponent<tk2dSprite> ().SetSprite ("pen1_1");
 			
 			if(!Exchange.isChen){
-				string sname = "pt" + Random.Range(1,4).ToString();
+				string animationName = "pt" + Random.Range(1,4).ToString();
 				currentButton.transform.Find("face").GetComponent<tk2dSpriteAnimator>().Resume();
-				currentButton.transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(sname,Random.Range(1,25));
+				currentButton.transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName,Random.Range(1,25));
 				currentButton.transform.Find("mouse").GetComponent<tk2dSpriteAnimator>().Play("pt" + Random.Range(1,4));
 			}
 		}
@@ -239,8 +239,8 @@ public class PanelDownFen : MonoBehaviour {
 		hand.transform.parent = currentButton.transform;
 		hand.transform.localPosition = new Vector3 (0.147f,0,0);
 		// Tap effect spawned 0.7 above the button and removed after one second.
-		GameObject g0 = Instantiate(touchTX, button.transform.position + new Vector3(0,0.7f,0), button.transform.localRotation);
-		Destroy(g0, 1);
+		GameObject touch = Instantiate(touchTX, button.transform.position + new Vector3(0,0.7f,0), button.transform.localRotation);
+		Destroy(touch, 1);
 
 		if(!Exchange.isChen){
 			star.transform.parent = currentButton.transform.Find("face"); 

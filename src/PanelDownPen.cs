@@ -41,42 +41,42 @@ public class PanelDownPen : MonoBehaviour {
 
         // Left start that centres the row: for 10 crayons -2 - 1.25 = -3.25, so crayon i sits at
         // -3.25 + 0.65*(i+1), from -2.6 to 3.25.
-        float value = -count / 2f * 0.4f - (count / 2f + 1 - 1) * 0.25f;
-        string id = "an";
-        int aRan = 0;
+        float firstPosX = -count / 2f * 0.4f - (count / 2f + 1 - 1) * 0.25f;
+        string animationName = "an";
+        int currentAni = 0;
         for (int i = 0; i <= count - 1; ++i) {
             // The integer Random.Range excludes its maximum, so this gives 1 to 11; values 5 and
             // up, about seven in eleven, freeze on a random frame.
-            aRan = Random.Range(1, 12);
-            id = "an" + aRan;
-            if (aRan >= 5) {
+            currentAni = Random.Range(1, 12);
+            animationName = "an" + currentAni;
+            if (currentAni >= 5) {
                 if (Exchange.isChen) {
-                    id = "an" + Random.Range(1, 5);
+                    animationName = "an" + Random.Range(1, 5);
                     // Random start frames keep neighbouring crayons out of step with each other.
                     buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>()
-                        .PlayFromFrame(id, Random.Range(1, 20));
+                        .PlayFromFrame(animationName, Random.Range(1, 20));
                     buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
                     buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>()
                         .SetFrame(Random.Range(1, 20));
-                    // buttons and buttons2 receive the same id and position at every index, so the
-                    // two rows look alike.
+                    // buttons and buttons2 receive the same animation and position at every index, so
+                    // the two rows look alike.
                     buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>()
-                        .PlayFromFrame(id, Random.Range(1, 20));
+                        .PlayFromFrame(animationName, Random.Range(1, 20));
                     buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
                     buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>()
                         .SetFrame(Random.Range(1, 20));
                 }
                 else {
-                    id = "pt" + Random.Range(1, 4);
+                    animationName = "pt" + Random.Range(1, 4);
                     buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>()
-                        .PlayFromFrame(id, Random.Range(1, 18));
+                        .PlayFromFrame(animationName, Random.Range(1, 18));
                     buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
                     buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>()
                         .SetFrame(Random.Range(1, 12));
                     buttons[i].transform.Find("mouse").GetComponent<tk2dSpriteAnimator>()
                         .Play("pt" + Random.Range(1, 4));
                     buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>()
-                        .PlayFromFrame(id, Random.Range(1, 18));
+                        .PlayFromFrame(animationName, Random.Range(1, 18));
                     buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
                     buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>()
                         .SetFrame(Random.Range(1, 12));
@@ -87,27 +87,27 @@ public class PanelDownPen : MonoBehaviour {
             else {
                 if (Exchange.isChen) {
                     buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>()
-                        .PlayFromFrame(id, Random.Range(1, 20));
+                        .PlayFromFrame(animationName, Random.Range(1, 20));
                     buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>()
-                        .PlayFromFrame(id, Random.Range(1, 20));
+                        .PlayFromFrame(animationName, Random.Range(1, 20));
                 }
                 else {
-                    id = "pt" + Random.Range(1, 4);
+                    animationName = "pt" + Random.Range(1, 4);
                     buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>()
-                        .PlayFromFrame(id, Random.Range(1, 25));
+                        .PlayFromFrame(animationName, Random.Range(1, 25));
                     buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>()
-                        .PlayFromFrame(id, Random.Range(1, 25));
+                        .PlayFromFrame(animationName, Random.Range(1, 25));
                 }
             }
 
             buttons[i].transform.localPosition =
-                new Vector3(value + 0.65f * (i + 1), -0.07f, -2);
+                new Vector3(firstPosX + 0.65f * (i + 1), -0.07f, -2);
             buttons[i].transform.Find("mouse").GetComponent<tk2dSpriteAnimator>()
                 .SetFrame(Random.Range(1, 31));
             buttons2[i].transform.Find("mouse").GetComponent<tk2dSpriteAnimator>()
                 .SetFrame(Random.Range(1, 31));
             buttons2[i].transform.localPosition =
-                new Vector3(value + 0.65f * (i + 1), -0.07f, -2);
+                new Vector3(firstPosX + 0.65f * (i + 1), -0.07f, -2);
             if (!Exchange.isChen) {
                 // The "s" child is hidden on every crayon in this mode.
                 buttons[i].transform.Find("s").gameObject.SetActive(false);
@@ -244,10 +244,10 @@ public class PanelDownPen : MonoBehaviour {
                 currentButton.transform.Find("mouse").GetComponent<tk2dSpriteAnimator>().Stop();
                 currentButton.transform.Find("s").GetComponent<tk2dSprite>().SetSprite("pen1_1");
                 if (!Exchange.isChen) {
-                    string id = "pt" + Random.Range(1, 4);
+                    string animationName = "pt" + Random.Range(1, 4);
                     currentButton.transform.Find("face").GetComponent<tk2dSpriteAnimator>().Resume();
                     currentButton.transform.Find("face").GetComponent<tk2dSpriteAnimator>()
-                        .PlayFromFrame(id, Random.Range(1, 25));
+                        .PlayFromFrame(animationName, Random.Range(1, 25));
                     currentButton.transform.Find("mouse").GetComponent<tk2dSpriteAnimator>()
                         .Play("pt" + Random.Range(1, 4));
                 }

@@ -36,41 +36,41 @@ public class PanelDownPen1 : MonoBehaviour
 		// x.
 		screenL = 11.52f * UIadaptation.getXY ().x;
 
-		// Left start offset, chosen so pens at saveX + 0.65 × (i + 1) are roughly centred. For 10
-		// pens saveX is -3.25, so the first pen sits at -2.6.
-		float saveX = -buttons.Length/2f * 0.4f-(buttons.Length/2f+1-1)*0.25f;
-		string color = "an";
-		int toggleIndex = 0;
+		// Left start offset, chosen so pens at firstPosX + 0.65 × (i + 1) are roughly centred. For
+		// 10 pens firstPosX is -3.25, so the first pen sits at -2.6.
+		float firstPosX = -buttons.Length/2f * 0.4f-(buttons.Length/2f+1-1)*0.25f;
+		string animationName = "an";
+		int currentAni = 0;
 		// buttons and buttons2 are the two copies of the strip and must have the same length and
 		// order. Each pen gets the same placement in both copies so the seam is invisible.
 		for (int i = 0; i <= buttons.Length-1; i++)
 		{
 			// Integer Random.Range excludes its upper bound, so this yields 1 to 11. Values 5 and
 			// up (7 of 11) take the paused, random-frame branch.
-			toggleIndex = UnityEngine.Random.Range (1, 12);
-            color = "an" + toggleIndex;
-            if(toggleIndex >= 5)
+			currentAni = UnityEngine.Random.Range (1, 12);
+            animationName = "an" + currentAni;
+            if(currentAni >= 5)
             {
                 if (Exchange.isChen)
                 {
-                    color = "an" + UnityEngine.Random.Range(1, 5);
-                    buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(color, UnityEngine.Random.Range(1, 20));
+                    animationName = "an" + UnityEngine.Random.Range(1, 5);
+                    buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 20));
                     buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
                     buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().SetFrame(UnityEngine.Random.Range(1, 20));
 
-                    buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(color, UnityEngine.Random.Range(1, 20));
+                    buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 20));
                     buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
                     buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().SetFrame(UnityEngine.Random.Range(1, 20));
                 }
                 else
                 {
-                    color = "pt" + UnityEngine.Random.Range(1, 4);
-                    buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(color, UnityEngine.Random.Range(1, 18));
+                    animationName = "pt" + UnityEngine.Random.Range(1, 4);
+                    buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 18));
                     buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
                     buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().SetFrame(UnityEngine.Random.Range(1, 12));
                     buttons[i].transform.Find("mouse").GetComponent<tk2dSpriteAnimator>().Play("pt" + UnityEngine.Random.Range(1, 4));
 
-                    buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(color, UnityEngine.Random.Range(1, 18));
+                    buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 18));
                     buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
                     buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().SetFrame(UnityEngine.Random.Range(1, 12));
                     buttons2[i].transform.Find("mouse").GetComponent<tk2dSpriteAnimator>().Play("pt" + UnityEngine.Random.Range(1, 4));
@@ -80,14 +80,14 @@ public class PanelDownPen1 : MonoBehaviour
             {
                 if (Exchange.isChen)
                 {
-                    buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(color, UnityEngine.Random.Range(1, 20));
-                    buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(color, UnityEngine.Random.Range(1, 20));
+                    buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 20));
+                    buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 20));
                 }
                 else
                 {
-                    color = "pt" + UnityEngine.Random.Range(1, 4);
-                    buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(color, UnityEngine.Random.Range(1, 25));
-                    buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(color, UnityEngine.Random.Range(1, 25));
+                    animationName = "pt" + UnityEngine.Random.Range(1, 4);
+                    buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 25));
+                    buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 25));
                 }
             }
 			
@@ -102,8 +102,8 @@ public class PanelDownPen1 : MonoBehaviour
 
 			// The pitch is 0.65 (0.4 pen + 0.25 gap), which matches contentL. Changing one without
 			// the other breaks the seamless wrap.
-			buttons [i].transform.localPosition = new Vector3 (saveX + 0.65f * (i + 1), -0.07f, -2);
-			buttons2 [i].transform.localPosition = new Vector3 (saveX + 0.65f * (i + 1), -0.07f, -2);
+			buttons [i].transform.localPosition = new Vector3 (firstPosX + 0.65f * (i + 1), -0.07f, -2);
+			buttons2 [i].transform.localPosition = new Vector3 (firstPosX + 0.65f * (i + 1), -0.07f, -2);
 		}
 		// The preselected pen is shown raised to 0.2, the same height onPress tweens to.
 		currentButton.transform.localPosition = new Vector3 (currentButton.transform.localPosition.x,0.2f,-2);
@@ -219,8 +219,8 @@ public class PanelDownPen1 : MonoBehaviour
 			// Tapping the already selected pen re-broadcasts its colour without replaying any
 			// animation or sound.
 			if(currentButton.Equals(button) ){
-				Color tempC = currentButton.GetComponent<tk2dSprite> ().color;
-				Messenger.Broadcast<Color,int> ("colorS", tempC,1);
+				Color color = currentButton.GetComponent<tk2dSprite> ().color;
+				Messenger.Broadcast<Color,int> ("colorS", color,1);
 				return;
 			}
 
@@ -232,16 +232,16 @@ public class PanelDownPen1 : MonoBehaviour
 			currentButton.transform.Find ("mouse").GetComponent<tk2dSpriteAnimator> ().Stop ();
 			currentButton.transform.Find ("s").GetComponent<tk2dSprite> ().SetSprite ("pen1_1");
 			if (!Exchange.isChen) {
-				string temp = "pt" + UnityEngine.Random.Range (1, 4);
+				string animationName = "pt" + UnityEngine.Random.Range (1, 4);
 				currentButton.transform.Find ("face").GetComponent<tk2dSpriteAnimator> ().Resume ();
-				currentButton.transform.Find ("face").GetComponent<tk2dSpriteAnimator> ().PlayFromFrame (temp, UnityEngine.Random.Range (1, 25));
+				currentButton.transform.Find ("face").GetComponent<tk2dSpriteAnimator> ().PlayFromFrame (animationName, UnityEngine.Random.Range (1, 25));
 				currentButton.transform.Find ("mouse").GetComponent<tk2dSpriteAnimator> ().Play ("pt" + UnityEngine.Random.Range (1, 4));
 			}
 		} 
 
-		Color tempC2 = button.GetComponent<tk2dSprite> ().color;
+		Color color2 = button.GetComponent<tk2dSprite> ().color;
 		// Listeners on "colorS" receive the pen sprite's tint along with the int 1.
-		Messenger.Broadcast<Color,int> ("colorS", tempC2,1);
+		Messenger.Broadcast<Color,int> ("colorS", color2,1);
 
 		button.transform.DOKill ();
 		button.transform.DOLocalMoveY (0.2f,0.2f).SetEase(Ease.OutBack);
@@ -253,9 +253,9 @@ public class PanelDownPen1 : MonoBehaviour
 		hand.transform.parent = currentButton.transform;
 		hand.transform.localPosition = new Vector3 (0.147f, 0, 0);
 
-		GameObject tx = Instantiate (touchTX, button.transform.position + new Vector3 (0, 0.7f, 0), button.transform.localRotation);
+		GameObject touch = Instantiate (touchTX, button.transform.position + new Vector3 (0, 0.7f, 0), button.transform.localRotation);
 		// The touch effect lives for one second.
-		Destroy (tx, 1);
+		Destroy (touch, 1);
 
 
 		if (!Exchange.isChen) {

@@ -18,7 +18,7 @@ public class PanelDownPen2 : MonoBehaviour
 
 	private void init()
 	{
-		float num = 0f;
+		float firstPosX = 0f;
 		if (Exchange.isChen)
 		{
 			// Row length = n pens * pen width + (n - 1) inner gaps + one extra gap. For 10 pens
@@ -28,45 +28,45 @@ public class PanelDownPen2 : MonoBehaviour
 			// The value from Screen.width is overwritten; the visible width used for wrapping is
 			// 11.52 scaled by the adaptation x factor.
 			this.screenL = 11.52f * UIadaptation.getXY().x;
-			// Left start so the row is centred on zero; each pen i is later placed at num + step *
-			// (i + 1).
-			num = -(this.buttons.Length / 2f) * 0.7f - (this.buttons.Length / 2f + 1f - 1f) * 0.2f;
+			// Left start so the row is centred on zero; each pen i is later placed at firstPosX +
+			// step * (i + 1).
+			firstPosX = -(this.buttons.Length / 2f) * 0.7f - (this.buttons.Length / 2f + 1f - 1f) * 0.2f;
 		}
 		else
 		{
 			this.contentL = this.buttons.Length * 0.4f + (this.buttons.Length - 1f) * 0.25f + 0.25f;
 			this.screenL = Screen.width / 100f;
 			this.screenL = 11.52f * UIadaptation.getXY().x;
-			num = -(this.buttons.Length / 2f) * 0.4f - (this.buttons.Length / 2f + 1f - 1f) * 0.25f;
+			firstPosX = -(this.buttons.Length / 2f) * 0.4f - (this.buttons.Length / 2f + 1f - 1f) * 0.25f;
 		}
-		string str = "an";
+		string animationName = "an";
 		for (int i = 0; i <= this.buttons.Length - 1; i++)
 		{
 			// With values 1 to 11, about 4 of every 11 pens play a live clip from a random frame,
 			// and the rest get a clip that is paused on a random frame, so the row does not
 			// animate in lockstep.
-			int num2 = UnityEngine.Random.Range(1, 12);
-			str = "an" + num2.ToString();
-			if (num2 >= 5)
+			int currentAni = UnityEngine.Random.Range(1, 12);
+			animationName = "an" + currentAni.ToString();
+			if (currentAni >= 5)
 			{
 				if (Exchange.isChen)
 				{
-					str = "an" + UnityEngine.Random.Range(1, 5).ToString();
-					this.buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(str, UnityEngine.Random.Range(1, 20));
+					animationName = "an" + UnityEngine.Random.Range(1, 5).ToString();
+					this.buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 20));
 					this.buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
 					this.buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().SetFrame(UnityEngine.Random.Range(1, 20));
-					this.buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(str, UnityEngine.Random.Range(1, 20));
+					this.buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 20));
 					this.buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
 					this.buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().SetFrame(UnityEngine.Random.Range(1, 20));
 				}
 				else
 				{
-					str = "pt" + UnityEngine.Random.Range(1, 4).ToString();
-					this.buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(str, UnityEngine.Random.Range(1, 18));
+					animationName = "pt" + UnityEngine.Random.Range(1, 4).ToString();
+					this.buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 18));
 					this.buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
 					this.buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().SetFrame(UnityEngine.Random.Range(1, 12));
 					this.buttons[i].transform.Find("mouse").GetComponent<tk2dSpriteAnimator>().Play("pt" + UnityEngine.Random.Range(1, 4).ToString());
-					this.buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(str, UnityEngine.Random.Range(1, 18));
+					this.buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 18));
 					this.buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().Pause();
 					this.buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().SetFrame(UnityEngine.Random.Range(1, 12));
 					this.buttons2[i].transform.Find("mouse").GetComponent<tk2dSpriteAnimator>().Play("pt" + UnityEngine.Random.Range(1, 4).ToString());
@@ -74,14 +74,14 @@ public class PanelDownPen2 : MonoBehaviour
 			}
 			else if (Exchange.isChen)
 			{
-				this.buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(str, UnityEngine.Random.Range(1, 20));
-				this.buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(str, UnityEngine.Random.Range(1, 20));
+				this.buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 20));
+				this.buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 20));
 			}
 			else
 			{
-				str = "pt" + UnityEngine.Random.Range(1, 4).ToString();
-				this.buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(str, UnityEngine.Random.Range(1, 25));
-				this.buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(str, UnityEngine.Random.Range(1, 25));
+				animationName = "pt" + UnityEngine.Random.Range(1, 4).ToString();
+				this.buttons[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 25));
+				this.buttons2[i].transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 25));
 			}
 			// The "s" child is used only in the isChen layout; here it stays hidden on every pen
 			// in both rows.
@@ -94,13 +94,13 @@ public class PanelDownPen2 : MonoBehaviour
 			this.buttons2[i].transform.Find("mouse").GetComponent<tk2dSpriteAnimator>().SetFrame(UnityEngine.Random.Range(1, 31));
 			if (Exchange.isChen)
 			{
-				this.buttons[i].transform.localPosition = new Vector3(num + 0.9f * (i + 1), 0.6f, -2f);
-				this.buttons2[i].transform.localPosition = new Vector3(num + 0.9f * (i + 1), 0.6f, -2f);
+				this.buttons[i].transform.localPosition = new Vector3(firstPosX + 0.9f * (i + 1), 0.6f, -2f);
+				this.buttons2[i].transform.localPosition = new Vector3(firstPosX + 0.9f * (i + 1), 0.6f, -2f);
 			}
 			else
 			{
-				this.buttons[i].transform.localPosition = new Vector3(num + 0.65f * (i + 1), -0.07f, -2f);
-				this.buttons2[i].transform.localPosition = new Vector3(num + 0.65f * (i + 1), -0.07f, -2f);
+				this.buttons[i].transform.localPosition = new Vector3(firstPosX + 0.65f * (i + 1), -0.07f, -2f);
+				this.buttons2[i].transform.localPosition = new Vector3(firstPosX + 0.65f * (i + 1), -0.07f, -2f);
 			}
 		}
 		// currentButton starts raised to the selected height; onPress lowers the previous pen back
@@ -188,10 +188,10 @@ public class PanelDownPen2 : MonoBehaviour
 		if (Input.GetMouseButtonDown(0))
 		{
 			this.isScroll = true;
-			RaycastHit raycastHit;
+			RaycastHit hit;
 			// A press is recorded only when it starts on the panel itself; pressPos keeps the start
 			// point to tell a tap from a drag on release.
-			if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out raycastHit) && raycastHit.transform.gameObject.name.Equals("panel_downPen2"))
+			if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit) && hit.transform.gameObject.name.Equals("panel_downPen2"))
 			{
 				this.isScroll = false;
 				this.pressPos = Input.mousePosition;
@@ -206,14 +206,14 @@ public class PanelDownPen2 : MonoBehaviour
 			if (!this.isScroll && Vector3.Distance(this.pressPos, mousePosition) <= 10f)
 			{
 				this.isScroll = false;
-				RaycastHit[] array = Physics.RaycastAll(Camera.main.ScreenPointToRay(mousePosition));
+				RaycastHit[] hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(mousePosition));
 				// RaycastAll is used because the panel collider and other colliders may be hit
 				// before the pen; the first hit tagged colorButton wins.
-				foreach (RaycastHit raycastHit2 in array)
+				foreach (RaycastHit hit in hits)
 				{
-					if (raycastHit2.transform.gameObject.tag.Equals("colorButton"))
+					if (hit.transform.gameObject.tag.Equals("colorButton"))
 					{
-						this.onPress(raycastHit2.transform.gameObject);
+						this.onPress(hit.transform.gameObject);
 						return;
 					}
 				}
@@ -253,9 +253,9 @@ public class PanelDownPen2 : MonoBehaviour
 			this.currentButton.transform.Find("s").GetComponent<tk2dSprite>().SetSprite("pen2_1");
 			if (!Exchange.isChen)
 			{
-				string clipName = "pt" + UnityEngine.Random.Range(1, 4).ToString();
+				string animationName = "pt" + UnityEngine.Random.Range(1, 4).ToString();
 				this.currentButton.transform.Find("face").GetComponent<tk2dSpriteAnimator>().Resume();
-				this.currentButton.transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(clipName, UnityEngine.Random.Range(1, 25));
+				this.currentButton.transform.Find("face").GetComponent<tk2dSpriteAnimator>().PlayFromFrame(animationName, UnityEngine.Random.Range(1, 25));
 				this.currentButton.transform.Find("mouse").GetComponent<tk2dSpriteAnimator>().Play("pt" + UnityEngine.Random.Range(1, 4));
 			}
 		}
@@ -277,8 +277,8 @@ public class PanelDownPen2 : MonoBehaviour
 		this.hand.transform.parent = this.currentButton.transform;
 		this.hand.transform.localPosition = new Vector3(0.209f, -0.622f, 0f);
 		// The touch effect is spawned 0.4 above the pen and removed after one second.
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.touchTX, button.transform.position + new Vector3(0f, 0.4f, 0f), button.transform.localRotation);
-		UnityEngine.Object.Destroy(gameObject, 1f);
+		GameObject touch = UnityEngine.Object.Instantiate<GameObject>(this.touchTX, button.transform.position + new Vector3(0f, 0.4f, 0f), button.transform.localRotation);
+		UnityEngine.Object.Destroy(touch, 1f);
 		if (!Exchange.isChen)
 		{
 			this.star.transform.parent = this.currentButton.transform.Find("face");

@@ -451,18 +451,17 @@ public class AndroidUnityInteraction : MonoBehaviour {
 
         for (int i = 1; i <= 48; i++)
         {
-            string zero = string.Empty;
+            string num = string.Empty;
             // Numbers are padded to two digits, e.g. 7 becomes "check07" and 12 becomes "check12".
             if (i <= 9)
             {
-                zero = "0" + i;
+                num = "0" + i;
             }
             else
             {
-                zero = i.ToString();
+                num = i.ToString();
             }
-            JsonData za = jd["check" + zero];
-            Exchange.check[i - 1] = za;
+            Exchange.check[i - 1] = jd["check" + num];
         }
     }
 
@@ -587,7 +586,7 @@ public class AndroidUnityInteraction : MonoBehaviour {
         byte[] data = bundle.bytes;
         byte[] decryptedData = Decryption(data);
         data = null;
-        StartCoroutine(LoadGameAssetXX(decryptedData, 24));
+        StartCoroutine(LoadALLAsset(decryptedData, 24));
     }
 
     IEnumerator LoadALLBytes48(string path)
@@ -600,15 +599,15 @@ public class AndroidUnityInteraction : MonoBehaviour {
         byte[] data = bundle.bytes;
         byte[] decryptedData = Decryption(data);
         data = null;
-        StartCoroutine(LoadGameAssetXX(decryptedData, 48));
+        StartCoroutine(LoadALLAsset(decryptedData, 48));
     }
 
-    IEnumerator LoadGameAssetXX(byte[] decryptedData, int i)
+    IEnumerator LoadALLAsset(byte[] decryptedData, int size)
     {
         AssetBundleCreateRequest acr = AssetBundle.LoadFromMemoryAsync(decryptedData);
         yield return acr;
         // Any size other than 24 is stored as the 48 bundle.
-        if (i == 24)
+        if (size == 24)
         {
             Exchange.allBundle24 = acr.assetBundle;
         }

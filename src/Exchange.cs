@@ -39,7 +39,7 @@ public class Exchange
     public static int isFromColorGame = 1;
     public static GameObject selectColorButton = null;
     public static Vector3 selectColorButtonPos = Vector3.zero;
-    public static float selectColorButtonRatate = 0f;
+    public static float selectColorButtonRotate = 0f;
     public static float selectContentPosY = 0f;
     public static float selectContentPosYNew = 0f;
     public static float selectColorContentY1 = 0f;

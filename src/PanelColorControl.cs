@@ -2419,7 +2419,7 @@ public class PanelColorControl : MonoBehaviour
         {
             bgSprite.GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 0f);
         });
-        baseGO.transform.DOLocalRotate(new Vector3(0f, 0f, Exchange.selectColorButtonRatate + 1.31f), 1.1f, RotateMode.Fast).OnComplete(delegate()
+        baseGO.transform.DOLocalRotate(new Vector3(0f, 0f, Exchange.selectColorButtonRotate + 1.31f), 1.1f, RotateMode.Fast).OnComplete(delegate()
         {
             if (Exchange.isChen)
             {

@@ -79,11 +79,11 @@ public class PanelHomeNew : MonoBehaviour
                     string name = str.Replace("image", string.Empty);
                     // The suffix must be a plain integer; for "image25", name is "25" and
                     // int.Parse throws on anything else.
-                    int isTrad = int.Parse(name);
+                    int picNum = int.Parse(name);
 
                     // Numbers of 25 and up select "colorGameSim", lower ones "colorGameTrad"; for
                     // example 24 gives Trad and 25 gives Sim.
-                    if (isTrad >= 25)
+                    if (picNum >= 25)
                     {
                         Exchange.selectColorTorSfromWhere = "colorGameSim";
                     }
@@ -95,7 +95,7 @@ public class PanelHomeNew : MonoBehaviour
                     Exchange.colorGamePicPath = "colorGame/" + name + "/";
                     Exchange.colorGameNum = name;
 
-                    Exchange.isFromColorGame = isTrad;
+                    Exchange.isFromColorGame = picNum;
                     if (Exchange.isFennerel)
                         Application.LoadLevel("colorGameFennerel");
                     else
@@ -133,9 +133,9 @@ public class PanelHomeNew : MonoBehaviour
                 ADControl.getInstance().PanelRestShowCallBack -= onPanelRestShow;
                 ADControl.getInstance().IsCanShowRest = false;
                 string name = str.Replace("image", string.Empty);
-                int isTrad = int.Parse(name);
+                int picNum = int.Parse(name);
 
-                if (isTrad >= 25)
+                if (picNum >= 25)
                 {
                     Exchange.selectColorTorSfromWhere = "colorGameSim";
                 }
@@ -147,7 +147,7 @@ public class PanelHomeNew : MonoBehaviour
                 Exchange.colorGamePicPath = "colorGame/" + name + "/";
                 Exchange.colorGameNum = name;
 
-                Exchange.isFromColorGame = isTrad;
+                Exchange.isFromColorGame = picNum;
                 if (Exchange.isFennerel)
                     Application.LoadLevel("colorGameFennerel");
                 else

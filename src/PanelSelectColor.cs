@@ -188,7 +188,7 @@ public class PanelSelectColor : MonoBehaviour
     }
 
     //通过优先级顺序读取图片
-    IEnumerator getSavePngYY(int i, bool isFirstLoadDone = false)
+    IEnumerator loadPng(int i, bool isFirstLoadDone = false)
     {
         #region 以下部分为获取本地图片数据，以便对自己已创作图片进行按钮替换、并且带自创线条（如果包存在就用包的，反之用原图去除颜色的png，如果都不存在，图片全白）
 
@@ -339,7 +339,7 @@ public class PanelSelectColor : MonoBehaviour
         {//如果载入顺序中的个数大于0，而且并不是停止状态，那么继续执行本方法
             if (!isStop)
             {
-                StartCoroutine(getSavePngYY(loadOrder[0]));
+                StartCoroutine(loadPng(loadOrder[0]));
             }
         }
         else
@@ -352,9 +352,9 @@ public class PanelSelectColor : MonoBehaviour
     {
         // Button names must carry the two-digit number at characters 5–6 (e.g. "paper07"), or
         // parsing throws.
-        string temp = button.name.Substring(5, 2);
-        int tempInt = int.Parse(temp);
-        if (loadDone[tempInt - 1] >= 0)
+        string num = button.name.Substring(5, 2);
+        int picNum = int.Parse(num);
+        if (loadDone[picNum - 1] >= 0)
         {
             isRun = true;
             // The pop tween, grow then back, runs before the scroll offset is saved and the
@@ -364,9 +364,9 @@ public class PanelSelectColor : MonoBehaviour
                 // The scroll position is saved so init can restore it on return.
                 Exchange.selectColorContentY1 = transform.GetComponent<tk2dUIScrollableArea>().contentContainer.transform.localPosition.y;
                 AudioManagerScript.getInstance().playButton();
-                Exchange.colorGamePicPath = "colorGame/" + temp + "/";
-                Exchange.colorGameNum = temp;
-                Exchange.isFromColorGame = tempInt;
+                Exchange.colorGamePicPath = "colorGame/" + num + "/";
+                Exchange.colorGameNum = num;
+                Exchange.isFromColorGame = picNum;
                 ADControl.getInstance().hideBanner(true);
                 ADControl.getInstance().PanelRestShowCallBack -= onPanelRestShow;//去除侦听
                 ADControl.getInstance().IsCanShowRest = false;
@@ -519,7 +519,7 @@ public class PanelSelectColor : MonoBehaviour
             // A load still running from before the stop would chain on as well; it is stopped
             // and its head loads again.
             StopAllCoroutines();
-            StartCoroutine(getSavePngYY(loadOrder[0]));
+            StartCoroutine(loadPng(loadOrder[0]));
         }
     }
     /// <summary>

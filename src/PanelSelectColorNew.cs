@@ -134,14 +134,14 @@ public class PanelSelectColorNew : MonoBehaviour
 				if (!this.isScroll && Vector3.Distance(this.pressPos, releasePos) <= 10f)
 				{
 					this.isScroll = false;
-					Ray ray2 = UnityEngine.Camera.main.ScreenPointToRay(releasePos);
-					RaycastHit[] hits = Physics.RaycastAll(ray2);
+					Ray ray = UnityEngine.Camera.main.ScreenPointToRay(releasePos);
+					RaycastHit[] hits = Physics.RaycastAll(ray);
 					// Only the first hit tagged colorButton is opened, even if several overlap.
-					foreach (RaycastHit hit2 in hits)
+					foreach (RaycastHit hit in hits)
 					{
-						if (hit2.transform.gameObject.tag.Equals("colorButton"))
+						if (hit.transform.gameObject.tag.Equals("colorButton"))
 						{
-							this.onPress(hit2.transform.gameObject);
+							this.onPress(hit.transform.gameObject);
 							break;
 						}
 					}
@@ -191,7 +191,7 @@ public class PanelSelectColorNew : MonoBehaviour
 	/// gets the blank outline from the bundle (loadDone 1), and an existing one is shown as the
 	/// thumbnail (loadDone 2).
 	/// </summary>
-	private IEnumerator getSavePngYY(int i, bool isFirstLoadDone = false)
+	private IEnumerator loadPng(int i, bool isFirstLoadDone = false)
 	{
 		string filePath = string.Empty;
 		string filePathPic = string.Empty;
@@ -241,15 +241,15 @@ public class PanelSelectColorNew : MonoBehaviour
 			if (wwwMode.error == null)
 			{
 				Sprite sprite = Sprite.Create(wwwMode.texture, new Rect(0f, 0f, wwwMode.texture.width, wwwMode.texture.height), new Vector2(0.5f, 0.5f));
-				GameObject part = this.button[i - 1 - 24].transform.Find("line").gameObject;
-				part.GetComponent<SpriteRenderer>().sprite = sprite;
+				GameObject line = this.button[i - 1 - 24].transform.Find("line").gameObject;
+				line.GetComponent<SpriteRenderer>().sprite = sprite;
 				// The scale is set from the width alone, so the thumbnail keeps its aspect ratio.
 				// A 391-pixel-wide save gets about 0.5004 on both axes.
-				part.transform.localScale = new Vector3(195.65001f / wwwMode.texture.width, 195.65001f / wwwMode.texture.width, 1f);
+				line.transform.localScale = new Vector3(195.65001f / wwwMode.texture.width, 195.65001f / wwwMode.texture.width, 1f);
 				sprite = null;
 				wwwMode.Dispose();
 				wwwMode = null;
-				part = null;
+				line = null;
 				pngType = 2;
 			}
 		}
@@ -278,12 +278,12 @@ public class PanelSelectColorNew : MonoBehaviour
 				}
 				if (wwwMode.error == null)
 				{
-					Sprite sprite2 = Sprite.Create(wwwMode.texture, new Rect(0f, 0f, wwwMode.texture.width, wwwMode.texture.height), new Vector2(0.5f, 0.5f));
-					GameObject part2 = this.button[i - 1 - 24].transform.Find("line").gameObject;
-					part2.GetComponent<SpriteRenderer>().sprite = sprite2;
-					part2.transform.localScale = new Vector3(195.65001f / wwwMode.texture.width, 195.65001f / wwwMode.texture.width, 1f);
-					sprite2 = null;
-					part2 = null;
+					Sprite sprite = Sprite.Create(wwwMode.texture, new Rect(0f, 0f, wwwMode.texture.width, wwwMode.texture.height), new Vector2(0.5f, 0.5f));
+					GameObject line = this.button[i - 1 - 24].transform.Find("line").gameObject;
+					line.GetComponent<SpriteRenderer>().sprite = sprite;
+					line.transform.localScale = new Vector3(195.65001f / wwwMode.texture.width, 195.65001f / wwwMode.texture.width, 1f);
+					sprite = null;
+					line = null;
 					wwwMode.Dispose();
 					wwwMode = null;
 					pngType = 2;
@@ -317,7 +317,7 @@ public class PanelSelectColorNew : MonoBehaviour
 			// the queue.
 			if (!this.isStop)
 			{
-				base.StartCoroutine(this.getSavePngYY(this.loadOrder[0], false));
+				base.StartCoroutine(this.loadPng(this.loadOrder[0], false));
 			}
 		}
 		else
@@ -331,9 +331,9 @@ public class PanelSelectColorNew : MonoBehaviour
 	{
 		// Characters 5 and 6 of the name are the page number, so "paper26" gives "26". This needs
 		// names of at least seven characters with digits there, or int.Parse throws.
-		string temp = button.name.Substring(5, 2);
-		int tempInt = int.Parse(temp);
-		if (this.loadDone[tempInt - 1 - 24] >= 0)
+		string num = button.name.Substring(5, 2);
+		int picNum = int.Parse(num);
+		if (this.loadDone[picNum - 1 - 24] >= 0)
 		{
 			this.isRun = true;
 			button.transform.DOScale(new Vector3(1.265f, 1.265f, 1f), 0.1f).SetLoops(2, LoopType.Yoyo).OnComplete(delegate
@@ -341,9 +341,9 @@ public class PanelSelectColorNew : MonoBehaviour
 				// The scroll position is stored so that init can restore it on return.
 				Exchange.selectColorContentY2 = base.transform.GetComponent<tk2dUIScrollableArea>().contentContainer.transform.localPosition.y;
 				AudioManagerScript.getInstance().playButton();
-				Exchange.colorGamePicPath = "colorGame/" + temp + "/";
-				Exchange.colorGameNum = temp;
-				Exchange.isFromColorGame = tempInt;
+				Exchange.colorGamePicPath = "colorGame/" + num + "/";
+				Exchange.colorGameNum = num;
+				Exchange.isFromColorGame = picNum;
 				ADControl.getInstance().hideBanner(true);
 				// The rest prompt is unhooked before the scene changes, so it cannot fire into
 				// this panel while loading.
@@ -377,8 +377,8 @@ public class PanelSelectColorNew : MonoBehaviour
 			this.isCanTouchPen = false;
 			// Picks one of three animations, 1 to 3. isCanTouchPen is reset only by the last pen's
 			// tween, so taps are ignored until the whole set ends.
-			int num = UnityEngine.Random.Range(1, 4);
-			if (num == 1)
+			int pick = UnityEngine.Random.Range(1, 4);
+			if (pick == 1)
 			{
 				for (int i = 0; i <= this.pen.Length - 1; i++)
 				{
@@ -402,7 +402,7 @@ public class PanelSelectColorNew : MonoBehaviour
 					}
 				}
 			}
-			else if (num == 2)
+			else if (pick == 2)
 			{
 				for (int j = 0; j <= this.pen.Length - 1; j++)
 				{
@@ -494,7 +494,7 @@ public class PanelSelectColorNew : MonoBehaviour
 		if (this.loadOrder.Count > 0 && !this.isStop)
 		{
 			base.StopAllCoroutines();
-			base.StartCoroutine(this.getSavePngYY(this.loadOrder[0], false));
+			base.StartCoroutine(this.loadPng(this.loadOrder[0], false));
 		}
 	}
 

@@ -116,7 +116,7 @@ public class PanelColorControl : MonoBehaviour
     private float penRSaveMax = 0f;
     private float saveYBgSpriteDown = 0f;
     private int picAnCount = 0;
-    private Dictionary<Color32, MinMaxPoint> dc = new Dictionary<Color32, MinMaxPoint>();
+    private Dictionary<Color32, MinMaxPoint> regions = new Dictionary<Color32, MinMaxPoint>();
     private Vector2 panelDownPosSave = new Vector2(0f, 0f);
 
     private bool isEye = false;
@@ -184,26 +184,26 @@ public class PanelColorControl : MonoBehaviour
     /// Switches straight to another picture. Both layers and the thumbnail are saved before the
     /// scene reload, and the references are cleared so the next scene's loads have memory.
     /// </summary>
-    private void onChangeMenu(string temp)
+    private void onChangeMenu(string num)
     {
         ADControl.getInstance().PanelRestShowCallBack -= onPanelRestShow;
         AudioManagerScript.getInstance().stopHaha();
         LockScreen.getInstance().lockAll();
         savePng();
         saveSmall();
-        dc.Clear();
-        dc = null;
+        regions.Clear();
+        regions = null;
         colorPng = null;
         save1 = null;
         save2 = null;
         System.GC.Collect();
-        // temp must be an integer string, since int.Parse throws otherwise. The number sets the
-        // folder "colorGame/<temp>/" used by all save paths.
-        int c = int.Parse(temp);
-        Exchange.isFromColorGame = c;
+        // num must be an integer string, since int.Parse throws otherwise. The number sets the
+        // folder "colorGame/<num>/" used by all save paths.
+        int picNum = int.Parse(num);
+        Exchange.isFromColorGame = picNum;
         LockScreen.getInstance().lockAll();
-        Exchange.colorGamePicPath = "colorGame/" + temp + "/";
-        Exchange.colorGameNum = temp;
+        Exchange.colorGamePicPath = "colorGame/" + num + "/";
+        Exchange.colorGameNum = num;
             LockScreen.getInstance().unlockAll();
             if (Exchange.isChen)
             {
@@ -487,7 +487,7 @@ public class PanelColorControl : MonoBehaviour
                                     picAnCount++;
                                     // Each animation keeps its own copy of the stamp texture, so
                                     // switching stamps mid-animation does not change what lands.
-                                    Texture2D tt = Texture2D.Instantiate(pic2D);
+                                    Texture2D stamp = Texture2D.Instantiate(pic2D);
                                     GameObject go = GameObject.Instantiate(picAnInstantiate1);
                                     go.transform.position = touchPoint;
                                     if (UIadaptation.getXY().x >= UIadaptation.getXY().y)
@@ -505,9 +505,9 @@ public class PanelColorControl : MonoBehaviour
                                     go.GetComponent<tk2dSpriteAnimator>().AnimationCompleted = delegate(tk2dSpriteAnimator a, tk2dSpriteAnimationClip c)
                                     {
                                         GameObject.Destroy(go);
-                                        setPicTexture2D(v2SavetouchStart, tt, picName);
-                                        Texture2D.Destroy(tt);
-                                        tt = null;
+                                        setPicTexture2D(v2SavetouchStart, stamp, picName);
+                                        Texture2D.Destroy(stamp);
+                                        stamp = null;
                                         picAnCount--;
                                     };
                                 }
@@ -516,7 +516,7 @@ public class PanelColorControl : MonoBehaviour
                                     Vector2 v2SavetouchStart = touchStart; //临时保存此次坐标
                                     picAnCount++;
                                     AudioManagerScript.getInstance().playPicPaint(picName);
-                                    Texture2D tt = Texture2D.Instantiate(pic2D);
+                                    Texture2D stamp = Texture2D.Instantiate(pic2D);
                                     GameObject go = GameObject.Instantiate(picAnInstantiate2);
                                     go.transform.position = touchPoint;
                                     if (UIadaptation.getXY().x >= UIadaptation.getXY().y)
@@ -532,9 +532,9 @@ public class PanelColorControl : MonoBehaviour
                                     go.GetComponent<tk2dSpriteAnimator>().AnimationCompleted = delegate(tk2dSpriteAnimator a, tk2dSpriteAnimationClip c)
                                     {
                                         GameObject.Destroy(go);
-                                        setPicTexture2D(v2SavetouchStart, tt, picName);
-                                        Texture2D.Destroy(tt);
-                                        tt = null;
+                                        setPicTexture2D(v2SavetouchStart, stamp, picName);
+                                        Texture2D.Destroy(stamp);
+                                        stamp = null;
                                         picAnCount--;
                                     };
                                 }
@@ -581,20 +581,20 @@ public class PanelColorControl : MonoBehaviour
                     {
                         saveUndo(3);
                     }
-                    int zy = (int)(44f + 632f * (1f - penRSave));
-                    int zz = (int)(632f * penRSave) + 1;
-                    int zc = 920 * zz;//80 44 920 / 632
-                    Color[] whiteP = new Color[zc];
-                    Color[] whitePP = new Color[zc];
+                    int bandY = (int)(44f + 632f * (1f - penRSave));
+                    int bandH = (int)(632f * penRSave) + 1;
+                    int bandSize = 920 * bandH;//80 44 920 / 632
+                    Color[] whiteP = new Color[bandSize];
+                    Color[] whitePP = new Color[bandSize];
                     for (int i = 0; i < whiteP.Length; i++)
                     {
                         whiteP[i] = Color.white;
                         whitePP[i] = Color.white;
                         whitePP[i].a = 0f;
                     }
-                    baseDraw.SetPixels(80, zy, 920, zz, whiteP);
+                    baseDraw.SetPixels(80, bandY, 920, bandH, whiteP);
                     baseDraw.Apply();
-                    baseDrawPic.SetPixels(80, zy, 920, zz, whitePP);
+                    baseDrawPic.SetPixels(80, bandY, 920, bandH, whitePP);
                     baseDrawPic.Apply();
                     whiteP = null;
                     whitePP = null;
@@ -712,25 +712,25 @@ public class PanelColorControl : MonoBehaviour
     /// </summary>
     private void init()
     {
-        string CG = string.Empty;
+        string num = string.Empty;
         // Pads the picture number to two digits, so 7 becomes "07" and 12 stays "12", to match the
         // bundle file name.
         if (Exchange.isFromColorGame <= 9)
         {
-            CG = "0" + Exchange.isFromColorGame.ToString();
+            num = "0" + Exchange.isFromColorGame.ToString();
         }
         else
         {
-            CG = Exchange.isFromColorGame.ToString();
+            num = Exchange.isFromColorGame.ToString();
         }
         string path = string.Empty;
         if (Application.platform == RuntimePlatform.Android)
         {
-            path = Application.streamingAssetsPath + "/sytatraFiles/colorGame" + CG + "B.sytatra";
+            path = Application.streamingAssetsPath + "/sytatraFiles/colorGame" + num + "B.sytatra";
         }
         else
         {
-            path = "file://" + Application.streamingAssetsPath + "/sytatraFiles/colorGame" + CG + "B.sytatra";
+            path = "file://" + Application.streamingAssetsPath + "/sytatraFiles/colorGame" + num + "B.sytatra";
         }
         StartCoroutine(LoadGameBytes(path));
         pic2D = Resources.Load("stamp/" + picName) as Texture2D;
@@ -776,37 +776,36 @@ public class PanelColorControl : MonoBehaviour
         // Built without an explicit alpha, so it is 1. The map pixels must be opaque for Equals to
         // match. Equals compares floats exactly, so map colours go through the same /255
         // conversion on both sides.
-        Color ccc = new Color(c32.r / 255.0f, c32.g / 255.0f, c32.b / 255.0f);
+        Color regionColor = new Color(c32.r / 255.0f, c32.g / 255.0f, c32.b / 255.0f);
         Color cTran = new Color(0f, 0f, 0f, 0f);
-        // The field names do not match their use here: startX is the x origin, startY is the y
-        // origin, and the end fields give the width and height.
-        int startIndex = dc[c32].startX;
-        int endIndex = dc[c32].startY;
-        int blockW = dc[c32].endX - dc[c32].startX;
-        int blockH = dc[c32].endY - dc[c32].startY;
-        Color[] cc = baseColor.GetPixels(startIndex, endIndex, blockW, blockH);
-        for (int i = 0; i <= cc.Length - 1; i++)
+        // The region's box in the map: its origin, and its size from the end fields.
+        int startX = regions[c32].startX;
+        int startY = regions[c32].startY;
+        int blockW = regions[c32].endX - regions[c32].startX;
+        int blockH = regions[c32].endY - regions[c32].startY;
+        Color[] mapPixels = baseColor.GetPixels(startX, startY, blockW, blockH);
+        for (int i = 0; i <= mapPixels.Length - 1; i++)
         {
             if (isNormalColor)
             {
-                if (cc[i].Equals(ccc))
+                if (mapPixels[i].Equals(regionColor))
                 {
                     // i runs row by row over a box blockW wide. For blockW = 100, i = 250 is x +
                     // 50, y + 2.
-                    baseDraw.SetPixel(startIndex + i % blockW, endIndex + i / blockW, cTran);
-                    baseDrawPic.SetPixel(startIndex + i % blockW, endIndex + i / blockW, cTran);
+                    baseDraw.SetPixel(startX + i % blockW, startY + i / blockW, cTran);
+                    baseDrawPic.SetPixel(startX + i % blockW, startY + i / blockW, cTran);
                 }
             }
             else
             {
-                if (cc[i].Equals(ccc))
+                if (mapPixels[i].Equals(regionColor))
                 {
-                    baseDraw.SetPixel(startIndex + i % blockW, endIndex + i / blockW, currentColor);
-                    baseDrawPic.SetPixel(startIndex + i % blockW, endIndex + i / blockW, cTran);
+                    baseDraw.SetPixel(startX + i % blockW, startY + i / blockW, currentColor);
+                    baseDrawPic.SetPixel(startX + i % blockW, startY + i / blockW, cTran);
                 }
             }
         }
-        cc = null;
+        mapPixels = null;
         // One Apply per layer after the loop; applying per pixel would upload the texture many
         // times.
         baseDraw.Apply();
@@ -829,32 +828,31 @@ public class PanelColorControl : MonoBehaviour
     private void setColorNew(Color c)
     {
         Color cTran = new Color(0f, 0f, 0f, 0f);
-        bool bb = false;
-        bool aa = false;
-        bool cbool = false;
-        // uInt marks the undo count before this operation. While the count is unchanged, the first
-        // changed layer starts a new record. A second changed layer adds to that record, so a
+        bool isDrawSaved = false;
+        bool isPicSaved = false;
+        // undoCount is the undo count before this operation. While the count is unchanged, the
+        // first changed layer starts a new record. A second changed layer adds to that record, so a
         // record is 1 (colour layer), 2 (stamp layer) or 3 (both), which onUndo reads.
-        int uInt = undoInt.Count;
+        int undoCount = undoInt.Count;
         for (int i = 0; i <= colorPng.Length - 1; i++)
         {
             if (colorPng[i].Equals(c))
             {
                 if (isNormalColor)
                 {
-                    if (!bb)
+                    if (!isDrawSaved)
                     {
                         // Map index i becomes column i % 1080 and row i / 1080 + 1 in the layer
                         // textures.
-                        Color bbb = baseDraw.GetPixel(i % 1080, i / 1080 + 1);
-                        if (bbb.a.Equals(0f))
+                        Color drawPixel = baseDraw.GetPixel(i % 1080, i / 1080 + 1);
+                        if (drawPixel.a.Equals(0f))
                         {
                             ;
                         }
                         else
                         {
-                            bb = true;
-                            if (uInt == undoInt.Count)
+                            isDrawSaved = true;
+                            if (undoCount == undoInt.Count)
                             {
                                 // Keeps at most maxUndo + 1 records. The oldest is dropped
                                 // together with the snapshots its code says it owns, so the
@@ -889,17 +887,17 @@ public class PanelColorControl : MonoBehaviour
                             undoDraw.Add(baseDraw.GetPixels());
                         }
                     }
-                    if (!cbool)
+                    if (!isPicSaved)
                     {
-                        Color bbbb = baseDrawPic.GetPixel(i % 1080, i / 1080 + 1);
-                        if (bbbb.a.Equals(0f))
+                        Color picPixel = baseDrawPic.GetPixel(i % 1080, i / 1080 + 1);
+                        if (picPixel.a.Equals(0f))
                         {
                             ;
                         }
                         else
                         {
-                            cbool = true;
-                            if (uInt == undoInt.Count)
+                            isPicSaved = true;
+                            if (undoCount == undoInt.Count)
                             {
                                 if (undoInt.Count > maxUndo)
                                 {
@@ -936,7 +934,7 @@ public class PanelColorControl : MonoBehaviour
                 }
                 else
                 {
-                    if (!bb)
+                    if (!isDrawSaved)
                     {
                         if (baseDraw.GetPixel(i % 1080, i / 1080 + 1).Equals(currentColor))
                         {
@@ -944,8 +942,8 @@ public class PanelColorControl : MonoBehaviour
                         }
                         else
                         {
-                            bb = true;
-                            if (uInt == undoInt.Count)
+                            isDrawSaved = true;
+                            if (undoCount == undoInt.Count)
                             {
                                 if (undoInt.Count > maxUndo)
                                 {
@@ -977,17 +975,17 @@ public class PanelColorControl : MonoBehaviour
                             undoDraw.Add(baseDraw.GetPixels());
                         }
                     }
-                    if (!cbool)
+                    if (!isPicSaved)
                     {
-                        Color bbbb = baseDrawPic.GetPixel(i % 1080, i / 1080 + 1);
-                        if (bbbb.a.Equals(0f))
+                        Color picPixel = baseDrawPic.GetPixel(i % 1080, i / 1080 + 1);
+                        if (picPixel.a.Equals(0f))
                         {
                             ;
                         }
                         else
                         {
-                            cbool = true;
-                            if (uInt == undoInt.Count)
+                            isPicSaved = true;
+                            if (undoCount == undoInt.Count)
                             {
                                 if (undoInt.Count > maxUndo)
                                 {
@@ -1659,20 +1657,20 @@ public class PanelColorControl : MonoBehaviour
                 }
                 // Wipe band in pixels: x 80..999, and y from 44 + 632 * (1 - penRSave) up to 676.
                 // Example: penRSave 0.5 gives y = 360 and height 317 rows.
-                int yy = (int)(44f + 632f * (1f - penRSave));
-                int zz = (int)(632f * penRSave) + 1;
-                int zc = 920 * zz;//80 44 920 / 632
-                Color[] whiteP = new Color[zc];
-                Color[] whitePP = new Color[zc];
+                int bandY = (int)(44f + 632f * (1f - penRSave));
+                int bandH = (int)(632f * penRSave) + 1;
+                int bandSize = 920 * bandH;//80 44 920 / 632
+                Color[] whiteP = new Color[bandSize];
+                Color[] whitePP = new Color[bandSize];
                 for (int i = 0; i < whiteP.Length; i++)
                 {
                     whiteP[i] = Color.white;
                     whitePP[i] = Color.white;
                     whitePP[i].a = 0f;
                 }
-                baseDrawPic.SetPixels(80, yy, 920, zz, whitePP);
+                baseDrawPic.SetPixels(80, bandY, 920, bandH, whitePP);
                 baseDrawPic.Apply();
-                baseDraw.SetPixels(80, yy, 920, zz, whiteP);
+                baseDraw.SetPixels(80, bandY, 920, bandH, whiteP);
                 baseDraw.Apply();
                 whiteP = null;
                 whitePP = null;
@@ -2366,8 +2364,8 @@ public class PanelColorControl : MonoBehaviour
                 saveSmall();
 
                 line.SetActive(true);
-                dc.Clear();
-                dc = null;
+                regions.Clear();
+                regions = null;
                 colorPng = null;
                 save1 = null;
                 save2 = null;
@@ -2397,8 +2395,8 @@ public class PanelColorControl : MonoBehaviour
     /// </summary>
     private void onQuit()
     {
-        dc.Clear();
-        dc = null;
+        regions.Clear();
+        regions = null;
         colorPng = null;
         save1 = null;
         save2 = null;
@@ -2765,12 +2763,12 @@ public class PanelColorControl : MonoBehaviour
     {
         eraserTX.SetActive(false);
         touchTX.SetActive(false);
-        Vector3 v3 = Camera.main.WorldToScreenPoint(viewP3.transform.position);
-        Vector3 v31 = Camera.main.WorldToScreenPoint(viewP2.transform.position);
+        Vector3 bottomLeft = Camera.main.WorldToScreenPoint(viewP3.transform.position);
+        Vector3 topRight = Camera.main.WorldToScreenPoint(viewP2.transform.position);
         // The screen rectangle runs from viewP3 (bottom-left) to viewP2 (top-right), shifted 2 px
         // in x and 1 px in y. The width and height are not reduced, unlike the share capture
         // below.
-        StartCoroutine(SaveSmall(new Rect(v3.x + 2, v3.y + 1, v31.x - v3.x, v31.y - v3.y)));
+        StartCoroutine(SaveSmall(new Rect(bottomLeft.x + 2, bottomLeft.y + 1, topRight.x - bottomLeft.x, topRight.y - bottomLeft.y)));
     }
 
     /// <summary>
@@ -2797,11 +2795,11 @@ public class PanelColorControl : MonoBehaviour
 
     private void screenShot(string dir)
     {
-        Vector3 v3 = Camera.main.WorldToScreenPoint(viewP3.transform.position);
-        Vector3 v31 = Camera.main.WorldToScreenPoint(viewP2.transform.position);
-        // Shrinks the capture 2 px on each side, (v3 + 2) and width - 4, so the frame edge is left
-        // out of the shared image.
-        StartCoroutine(CaptureScreenshot(dir, new Rect(v3.x + 2, v3.y + 2, v31.x - v3.x - 4, v31.y - v3.y - 4)));
+        Vector3 bottomLeft = Camera.main.WorldToScreenPoint(viewP3.transform.position);
+        Vector3 topRight = Camera.main.WorldToScreenPoint(viewP2.transform.position);
+        // Shrinks the capture 2 px on each side, (bottomLeft + 2) and width - 4, so the frame edge
+        // is left out of the shared image.
+        StartCoroutine(CaptureScreenshot(dir, new Rect(bottomLeft.x + 2, bottomLeft.y + 2, topRight.x - bottomLeft.x - 4, topRight.y - bottomLeft.y - 4)));
     }
 
     /// <summary>
@@ -2878,23 +2876,23 @@ public class PanelColorControl : MonoBehaviour
     /// </summary>
     private void getPiNew()
     {
-        int p = Exchange.colorGamePicPath.LastIndexOf("/");
-        string path = Exchange.colorGamePicPath.Substring(p - 2, 2);
-        JsonData check = Exchange.check[int.Parse(path) - 1];
+        int slash = Exchange.colorGamePicPath.LastIndexOf("/");
+        string num = Exchange.colorGamePicPath.Substring(slash - 2, 2);
+        JsonData check = Exchange.check[int.Parse(num) - 1];
         for (int i = 0; i < check.Count; i++)
         {
             // Region colours are stored with alpha 255, which matches the opaque pixels of the
             // "check" map. The map's pixels must match these keys exactly for the lookup in
             // setColorCoroutine to find them.
-            Color32 ll = new Color32((byte)(int)check[i]["r"], (byte)(int)check[i]["g"], (byte)(int)check[i]["b"], 255);
-            MinMaxPoint ttt = new MinMaxPoint();
-            ttt.startX = (int)check[i]["sx"];
-            ttt.startY = (int)check[i]["sy"];
-            ttt.endX = (int)check[i]["ex"];
-            ttt.endY = (int)check[i]["ey"];
+            Color32 color = new Color32((byte)(int)check[i]["r"], (byte)(int)check[i]["g"], (byte)(int)check[i]["b"], 255);
+            MinMaxPoint box = new MinMaxPoint();
+            box.startX = (int)check[i]["sx"];
+            box.startY = (int)check[i]["sy"];
+            box.endX = (int)check[i]["ex"];
+            box.endY = (int)check[i]["ey"];
             // Dictionary.Add throws on a repeated colour, so each region colour must appear only
             // once per picture.
-            dc.Add(ll, ttt);
+            regions.Add(color, box);
         }
         check = null;
     }

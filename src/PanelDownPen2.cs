@@ -277,8 +277,8 @@ public class PanelDownPen2 : MonoBehaviour
 		this.hand.transform.parent = this.currentButton.transform;
 		this.hand.transform.localPosition = new Vector3(0.209f, -0.622f, 0f);
 		// The touch effect is spawned 0.4 above the pen and removed after one second.
-		GameObject touch = UnityEngine.Object.Instantiate<GameObject>(this.touchTX, button.transform.position + new Vector3(0f, 0.4f, 0f), button.transform.localRotation);
-		UnityEngine.Object.Destroy(touch, 1f);
+		GameObject touch = Instantiate(this.touchTX, button.transform.position + new Vector3(0f, 0.4f, 0f), button.transform.localRotation);
+		Destroy(touch, 1f);
 		if (!Exchange.isChen)
 		{
 			this.star.transform.parent = this.currentButton.transform.Find("face");

@@ -52,7 +52,7 @@ public class PanelSelectColorNew : MonoBehaviour
 		ADControl.getInstance().hideBanner(true);
 		ADControl.getInstance().IsCanShowRest = false;
 		ADControl.getInstance().IsShow = true;
-		GameObject panelExit = UnityEngine.Object.Instantiate(this.panelExitInstantiate);
+		GameObject panelExit = Instantiate(this.panelExitInstantiate);
 		// "quit" closes the prompt and brings back the banner and rest checks; the cover
 		// ("image"+NN) opens that picture.
 		panelExit.GetComponent<PanelExit>().initDelegate("xiuxi", (string paras) =>
@@ -62,7 +62,7 @@ public class PanelSelectColorNew : MonoBehaviour
 			{
 				ADControl.getInstance().showBanner(ADALIGN.TOP);
 				ADControl.getInstance().IsCanShowRest = true;
-				UnityEngine.Object.Destroy(panelExit);
+				Destroy(panelExit);
 			}
 			else if (paras.StartsWith("image"))
 			{
@@ -70,7 +70,7 @@ public class PanelSelectColorNew : MonoBehaviour
 				Exchange.colorGameNum = paras.Replace("image", string.Empty);
 				Exchange.colorGamePicPath = "colorGame/" + Exchange.colorGameNum + "/";
 				Exchange.isFromColorGame = int.Parse(Exchange.colorGameNum);
-				UnityEngine.Application.LoadLevel(Exchange.isChen ? "colorGameChen" : "colorGame");
+				Application.LoadLevel(Exchange.isChen ? "colorGameChen" : "colorGame");
 			}
 		});
 	}
@@ -113,28 +113,28 @@ public class PanelSelectColorNew : MonoBehaviour
 	{
 		if (!this.isRun)
 		{
-			if (UnityEngine.Input.GetMouseButtonDown(0))
+			if (Input.GetMouseButtonDown(0))
 			{
 				this.isScroll = true;
-				Ray ray = UnityEngine.Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition);
+				Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 				RaycastHit hit;
 				// The press is recorded only when the ray first hits this panel; taps that start
 				// elsewhere leave isScroll set and open nothing.
 				if (Physics.Raycast(ray, out hit) && hit.transform.gameObject.name.Equals("panel_selectColorNew"))
 				{
 					this.isScroll = false;
-					this.pressPos = UnityEngine.Input.mousePosition;
+					this.pressPos = Input.mousePosition;
 				}
 			}
-			else if (UnityEngine.Input.GetMouseButtonUp(0))
+			else if (Input.GetMouseButtonUp(0))
 			{
-				Vector3 releasePos = UnityEngine.Input.mousePosition;
+				Vector3 releasePos = Input.mousePosition;
 				// A press and release within 10 pixels counts as a tap. Anything farther counts as
 				// a scroll and opens no page.
 				if (!this.isScroll && Vector3.Distance(this.pressPos, releasePos) <= 10f)
 				{
 					this.isScroll = false;
-					Ray ray = UnityEngine.Camera.main.ScreenPointToRay(releasePos);
+					Ray ray = Camera.main.ScreenPointToRay(releasePos);
 					RaycastHit[] hits = Physics.RaycastAll(ray);
 					// Only the first hit tagged colorButton is opened, even if several overlap.
 					foreach (RaycastHit hit in hits)
@@ -260,8 +260,8 @@ public class PanelSelectColorNew : MonoBehaviour
 			{
 				// The old "line" child is destroyed before the outline takes its name, so
 				// Find("line") afterwards reaches the new one.
-				UnityEngine.Object.Destroy(this.button[i - 1 - 24].transform.Find("line").gameObject);
-				GameObject line = (GameObject)UnityEngine.Object.Instantiate(this.allBundle.LoadAsset("sprite" + i.ToString()));
+				Destroy(this.button[i - 1 - 24].transform.Find("line").gameObject);
+				GameObject line = (GameObject)Instantiate(this.allBundle.LoadAsset("sprite" + i.ToString()));
 				line.gameObject.name = "line";
 				line.transform.parent = this.button[i - 1 - 24].transform;
 				line.transform.localPosition = new Vector3(0.042f, 0.025f, 0f);
@@ -349,7 +349,7 @@ public class PanelSelectColorNew : MonoBehaviour
 				// this panel while loading.
 				ADControl.getInstance().PanelRestShowCallBack -= this.onPanelRestShow;
 				ADControl.getInstance().IsCanShowRest = false;
-				GameObject panelLoading = UnityEngine.Object.Instantiate(this.panelLoadingInstantiate);
+				GameObject panelLoading = Instantiate(this.panelLoadingInstantiate);
 				panelLoading.GetComponent<PanelLoading>().initDelegate(delegate(string paras)
 				{
 					if (paras.Equals("close"))
@@ -357,11 +357,11 @@ public class PanelSelectColorNew : MonoBehaviour
 						if (Exchange.isChen)
 						{
 							// The scene loads only when the loading panel reports "close".
-							UnityEngine.Application.LoadLevel("colorGameChen");
+							Application.LoadLevel("colorGameChen");
 						}
 						else
 						{
-							UnityEngine.Application.LoadLevel("colorGame");
+							Application.LoadLevel("colorGame");
 						}
 					}
 				});

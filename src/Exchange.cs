@@ -36,7 +36,7 @@ public class Exchange
     public static string selectPaintFromWhere = "home";
     public static string colorGamePicPath = "colorGame/01/";
     public static string colorGameNum = "01";
-    public static int isFromColorGame = 1;
+    public static int colorGamePicNum = 1;
     public static GameObject selectColorButton = null;
     public static Vector3 selectColorButtonPos = Vector3.zero;
     public static float selectColorButtonRotate = 0f;

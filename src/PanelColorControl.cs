@@ -200,7 +200,7 @@ public class PanelColorControl : MonoBehaviour
         // num must be an integer string, since int.Parse throws otherwise. The number sets the
         // folder "colorGame/<num>/" used by all save paths.
         int picNum = int.Parse(num);
-        Exchange.isFromColorGame = picNum;
+        Exchange.colorGamePicNum = picNum;
         LockScreen.getInstance().lockAll();
         Exchange.colorGamePicPath = "colorGame/" + num + "/";
         Exchange.colorGameNum = num;
@@ -715,13 +715,13 @@ public class PanelColorControl : MonoBehaviour
         string num = string.Empty;
         // Pads the picture number to two digits, so 7 becomes "07" and 12 stays "12", to match the
         // bundle file name.
-        if (Exchange.isFromColorGame <= 9)
+        if (Exchange.colorGamePicNum <= 9)
         {
-            num = "0" + Exchange.isFromColorGame.ToString();
+            num = "0" + Exchange.colorGamePicNum.ToString();
         }
         else
         {
-            num = Exchange.isFromColorGame.ToString();
+            num = Exchange.colorGamePicNum.ToString();
         }
         string path = string.Empty;
         if (Application.platform == RuntimePlatform.Android)

@@ -95,7 +95,7 @@ public class PanelHomeNew : MonoBehaviour
                     Exchange.colorGamePicPath = "colorGame/" + name + "/";
                     Exchange.colorGameNum = name;
 
-                    Exchange.isFromColorGame = picNum;
+                    Exchange.colorGamePicNum = picNum;
                     if (Exchange.isFennerel)
                         Application.LoadLevel("colorGameFennerel");
                     else
@@ -147,7 +147,7 @@ public class PanelHomeNew : MonoBehaviour
                 Exchange.colorGamePicPath = "colorGame/" + name + "/";
                 Exchange.colorGameNum = name;
 
-                Exchange.isFromColorGame = picNum;
+                Exchange.colorGamePicNum = picNum;
                 if (Exchange.isFennerel)
                     Application.LoadLevel("colorGameFennerel");
                 else

@@ -57,7 +57,7 @@ public class PanelSelectColor : MonoBehaviour
                 ADControl.getInstance().PanelRestShowCallBack -= onPanelRestShow;//去除侦听
                 Exchange.colorGameNum = paras.Replace("image", string.Empty);
                 Exchange.colorGamePicPath = "colorGame/" + Exchange.colorGameNum + "/";
-                Exchange.isFromColorGame = int.Parse(Exchange.colorGameNum);
+                Exchange.colorGamePicNum = int.Parse(Exchange.colorGameNum);
                 Application.LoadLevel(Exchange.isChen ? "colorGameChen" : "colorGame");
             }
         });
@@ -366,7 +366,7 @@ public class PanelSelectColor : MonoBehaviour
                 AudioManagerScript.getInstance().playButton();
                 Exchange.colorGamePicPath = "colorGame/" + num + "/";
                 Exchange.colorGameNum = num;
-                Exchange.isFromColorGame = picNum;
+                Exchange.colorGamePicNum = picNum;
                 ADControl.getInstance().hideBanner(true);
                 ADControl.getInstance().PanelRestShowCallBack -= onPanelRestShow;//去除侦听
                 ADControl.getInstance().IsCanShowRest = false;

@@ -69,7 +69,7 @@ public class PanelSelectColorNew : MonoBehaviour
 				ADControl.getInstance().PanelRestShowCallBack -= this.onPanelRestShow;
 				Exchange.colorGameNum = paras.Replace("image", string.Empty);
 				Exchange.colorGamePicPath = "colorGame/" + Exchange.colorGameNum + "/";
-				Exchange.isFromColorGame = int.Parse(Exchange.colorGameNum);
+				Exchange.colorGamePicNum = int.Parse(Exchange.colorGameNum);
 				Application.LoadLevel(Exchange.isChen ? "colorGameChen" : "colorGame");
 			}
 		});
@@ -343,7 +343,7 @@ public class PanelSelectColorNew : MonoBehaviour
 				AudioManagerScript.getInstance().playButton();
 				Exchange.colorGamePicPath = "colorGame/" + num + "/";
 				Exchange.colorGameNum = num;
-				Exchange.isFromColorGame = picNum;
+				Exchange.colorGamePicNum = picNum;
 				ADControl.getInstance().hideBanner(true);
 				// The rest prompt is unhooked before the scene changes, so it cannot fire into
 				// this panel while loading.

@@ -9,7 +9,7 @@ public class ColourMenuTests : WorldTest
     {
         Exchange.colorGamePicPath = "colorGame/07/";
         Exchange.colorGameNum = "07";
-        Exchange.isFromColorGame = 7;
+        Exchange.colorGamePicNum = 7;
         World.Load("colorGame");
         if (reveal)
         {

@@ -154,7 +154,7 @@ public class HomeTests : WorldTest
         Assert.Equal("colorGame", Application.loadedLevelName);
         Assert.Equal("colorGame/15/", Exchange.colorGamePicPath);
         Assert.Equal("15", Exchange.colorGameNum);
-        Assert.Equal(15, Exchange.isFromColorGame);
+        Assert.Equal(15, Exchange.colorGamePicNum);
         Assert.Equal("colorGameTrad", Exchange.selectColorTorSfromWhere);
     }
 

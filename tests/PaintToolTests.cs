@@ -17,7 +17,7 @@ public class PaintToolTests : WorldTest
     {
         Exchange.colorGamePicPath = "colorGame/07/";
         Exchange.colorGameNum = "07";
-        Exchange.isFromColorGame = 7;
+        Exchange.colorGamePicNum = 7;
         World.Load("colorGame");
         World.Run("wait 3");
         pcc = World.Find("panel_color").GetComponent<PanelColorControl>();

@@ -144,7 +144,7 @@ public class SelectTests : WorldTest
         Assert.Equal("colorGame", Application.loadedLevelName);
         Assert.Equal("colorGame/26/", Exchange.colorGamePicPath);
         Assert.Equal("26", Exchange.colorGameNum);
-        Assert.Equal(26, Exchange.isFromColorGame);
+        Assert.Equal(26, Exchange.colorGamePicNum);
 
         List<string> log = World.Run("wait 3", "key escape", "wait 1", "tap buttonQuit", "wait 0.5");
         Assert.Equal("selectColor", Application.loadedLevelName);
@@ -183,7 +183,7 @@ public class SelectTests : WorldTest
         World.Run("sdk rest", "wait 0.1", "tap cover", "wait 0.1");
         Assert.Equal("colorGame", Application.loadedLevelName);
         Assert.Equal("colorGame/15/", Exchange.colorGamePicPath);
-        Assert.Equal(15, Exchange.isFromColorGame);
+        Assert.Equal(15, Exchange.colorGamePicNum);
 
         Open("buttonSim");
         UnityEngine.Random.InitState(3);

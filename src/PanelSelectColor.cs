@@ -250,15 +250,15 @@ public class PanelSelectColor : MonoBehaviour
             else
             {
                 Sprite sprite = Sprite.Create(www0.texture, new Rect(0, 0, www0.texture.width, www0.texture.height), new Vector2(0.5f, 0.5f));
-                GameObject go0 = button[i - 1].transform.Find("line").gameObject;
-                go0.GetComponent<SpriteRenderer>().sprite = sprite;
+                GameObject line = button[i - 1].transform.Find("line").gameObject;
+                line.GetComponent<SpriteRenderer>().sprite = sprite;
                 // Both axes use the width, so a 195.65-pixel-wide thumbnail gets scale 1 and a
                 // 391.3-pixel one gets 0.5, keeping the aspect ratio.
-                go0.transform.localScale = new Vector3((195.65f / www0.texture.width), (195.65f / www0.texture.width), 1);
+                line.transform.localScale = new Vector3((195.65f / www0.texture.width), (195.65f / www0.texture.width), 1);
                 sprite = null;
                 www0.Dispose();
                 www0 = null;
-                go0 = null;
+                line = null;
                 pngType = 2;
             }
         }
@@ -275,11 +275,11 @@ public class PanelSelectColor : MonoBehaviour
                 if (www0.error == null)
                 {
                     Sprite sprite = Sprite.Create(www0.texture, new Rect(0, 0, www0.texture.width, www0.texture.height), new Vector2(0.5f, 0.5f));
-                    GameObject go0 = button[i - 1].transform.Find("line").gameObject;
-                    go0.GetComponent<SpriteRenderer>().sprite = sprite;
-                    go0.transform.localScale = new Vector3((195.65f / www0.texture.width), (195.65f / www0.texture.width), 1);
+                    GameObject line = button[i - 1].transform.Find("line").gameObject;
+                    line.GetComponent<SpriteRenderer>().sprite = sprite;
+                    line.transform.localScale = new Vector3((195.65f / www0.texture.width), (195.65f / www0.texture.width), 1);
                     sprite = null;
-                    go0 = null;
+                    line = null;
                     www0.Dispose();
                     www0 = null;
                     pngType = 2;
@@ -299,12 +299,12 @@ public class PanelSelectColor : MonoBehaviour
                 {
                     num1 = i + string.Empty;
                 }
-                GameObject go0 = Instantiate(this.allBundle.LoadAsset("sprite" + num1)) as GameObject;
-                go0.gameObject.name = "line";
-                go0.transform.parent = button[i - 1].transform;
-                go0.transform.localPosition = new Vector3(0.042f, 0.025f, 0);
-                go0.transform.localEulerAngles = new Vector3(0, 0, 1.31f);
-                go0.transform.localScale = new Vector3(0.2689379f, 0.2689379f, 1);
+                GameObject line = Instantiate(this.allBundle.LoadAsset("sprite" + num1)) as GameObject;
+                line.gameObject.name = "line";
+                line.transform.parent = button[i - 1].transform;
+                line.transform.localPosition = new Vector3(0.042f, 0.025f, 0);
+                line.transform.localEulerAngles = new Vector3(0, 0, 1.31f);
+                line.transform.localScale = new Vector3(0.2689379f, 0.2689379f, 1);
                 pngType = 1;
             }
         }
@@ -535,8 +535,8 @@ public class PanelSelectColor : MonoBehaviour
             {//大图图片加载完毕状态
                 loadDone[j - 1] = 0;//设置图片状态为等待
                 button[j - 1].transform.Find("wait").gameObject.SetActive(true);//将等待图片显示出来
-                GameObject go0 = button[j - 1].transform.Find("line").gameObject;
-                go0.GetComponent<SpriteRenderer>().sprite = null;//并赋值为空
+                GameObject line = button[j - 1].transform.Find("line").gameObject;
+                line.GetComponent<SpriteRenderer>().sprite = null;//并赋值为空
                 // Count is never below zero, so the Insert branch always runs.
                 if (loadOrder.Count < 0)
                 {

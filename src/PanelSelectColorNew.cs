@@ -509,8 +509,8 @@ public class PanelSelectColorNew : MonoBehaviour
 			{
 				this.loadDone[i - 1] = 0;
 				this.button[i - 1].transform.Find("wait").gameObject.SetActive(true);
-				GameObject part = this.button[i - 1].transform.Find("line").gameObject;
-				part.GetComponent<SpriteRenderer>().sprite = null;
+				GameObject line = this.button[i - 1].transform.Find("line").gameObject;
+				line.GetComponent<SpriteRenderer>().sprite = null;
 				if (this.loadOrder.Count < 0)
 				{
 					this.loadOrder.Add(i + 24);
